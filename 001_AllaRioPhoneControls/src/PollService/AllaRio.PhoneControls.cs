@@ -1,0 +1,746 @@
+using System;
+using System.Diagnostics;
+using System.Xml.Serialization;
+using System.ServiceModel;
+using System.Collections.Generic;
+namespace AllaRio.PhoneControls.PollService {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://poll.example/")]
+    public partial class SimplePoll {
+        
+        private int idField;
+
+        private int ownerTypeField;
+
+        private string questionField;
+
+        private System.DateTime createdOnField;
+        
+        /// <remarks/>
+        public int Id {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+
+        /// <remarks/>
+        public int OwnerType {
+            get {
+                return this.ownerTypeField;
+            }
+            set {
+                this.ownerTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        public string Question {
+            get {
+                return this.questionField;
+            }
+            set {
+                this.questionField = value;
+            }
+        }
+
+        /// <remarks/>
+        public System.DateTime CreatedOn {
+            get {
+                return this.createdOnField;
+            }
+            set {
+                this.createdOnField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://poll.example/", ConfigurationName="PollService.PollServiceSoap")]
+    public interface PollServiceSoap {
+        
+        /// <remarks/>
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/GetPoll", ReplyAction="*")]
+        System.IAsyncResult BeginGetPoll(string id, System.AsyncCallback callback, object asyncState);
+        
+        /// <remarks/>
+        SimplePoll EndGetPoll(System.IAsyncResult result);
+        
+        /// <remarks/>
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/AddPollVote", ReplyAction="*")]
+        System.IAsyncResult BeginAddPollVote(SimplePoll poll, System.AsyncCallback callback, object asyncState);
+        
+        /// <remarks/>
+        bool EndAddPollVote(System.IAsyncResult result);
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    public partial class GetPollCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetPollCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public SimplePoll Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((SimplePoll)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    public partial class AddPollVoteCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal AddPollVoteCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public bool Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((bool)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    public partial class PollServiceSoapClient : System.ServiceModel.ClientBase<PollServiceSoap>, PollServiceSoap {
+        
+        private BeginOperationDelegate onBeginGetPollDelegate;
+        
+        private EndOperationDelegate onEndGetPollDelegate;
+        
+        private System.Threading.SendOrPostCallback onGetPollCompletedDelegate;
+        
+        private BeginOperationDelegate onBeginAddPollVoteDelegate;
+        
+        private EndOperationDelegate onEndAddPollVoteDelegate;
+        
+        private System.Threading.SendOrPostCallback onAddPollVoteCompletedDelegate;
+        
+        private BeginOperationDelegate onBeginOpenDelegate;
+        
+        private EndOperationDelegate onEndOpenDelegate;
+        
+        private System.Threading.SendOrPostCallback onOpenCompletedDelegate;
+        
+        private BeginOperationDelegate onBeginCloseDelegate;
+        
+        private EndOperationDelegate onEndCloseDelegate;
+        
+        private System.Threading.SendOrPostCallback onCloseCompletedDelegate;
+        
+        /// <summary>
+        /// Implement this partial method to configure the service endpoint.
+        /// </summary>
+        /// <param name="serviceEndpoint">The endpoint to configure</param>
+        /// <param name="clientCredentials">The client credentials</param>
+        static partial void ConfigureEndpoint(System.ServiceModel.Description.ServiceEndpoint serviceEndpoint, System.ServiceModel.Description.ClientCredentials clientCredentials);
+        
+        /// <remarks/>
+        public PollServiceSoapClient() {
+        }
+        
+        /// <remarks/>
+        public PollServiceSoapClient(string endpointConfigurationName) : 
+                base(endpointConfigurationName) {
+        }
+        
+        /// <remarks/>
+        public PollServiceSoapClient(string endpointConfigurationName, string remoteAddress) : 
+                base(endpointConfigurationName, remoteAddress) {
+        }
+        
+        /// <remarks/>
+        public PollServiceSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(endpointConfigurationName, remoteAddress) {
+        }
+        
+        /// <remarks/>
+        public PollServiceSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(binding, remoteAddress) {
+        }
+        
+        /// <remarks/>
+        public System.Net.CookieContainer CookieContainer {
+            get {
+                System.ServiceModel.Channels.IHttpCookieContainerManager httpCookieContainerManager = this.InnerChannel.GetProperty<System.ServiceModel.Channels.IHttpCookieContainerManager>();
+                if ((httpCookieContainerManager != null)) {
+                    return httpCookieContainerManager.CookieContainer;
+                }
+                else {
+                    return null;
+                }
+            }
+            set {
+                System.ServiceModel.Channels.IHttpCookieContainerManager httpCookieContainerManager = this.InnerChannel.GetProperty<System.ServiceModel.Channels.IHttpCookieContainerManager>();
+                if ((httpCookieContainerManager != null)) {
+                    httpCookieContainerManager.CookieContainer = value;
+                }
+                else {
+                    throw new System.InvalidOperationException("Unable to set the CookieContainer. Please make sure the binding contains an HttpCooki" +
+                            "eContainerBindingElement.");
+                }
+            }
+        }
+        
+        /// <remarks/>
+        public event System.EventHandler<GetPollCompletedEventArgs> GetPollCompleted;
+        
+        /// <remarks/>
+        public event System.EventHandler<AddPollVoteCompletedEventArgs> AddPollVoteCompleted;
+        
+        /// <remarks/>
+        public event System.EventHandler<System.ComponentModel.AsyncCompletedEventArgs> OpenCompleted;
+        
+        /// <remarks/>
+        public event System.EventHandler<System.ComponentModel.AsyncCompletedEventArgs> CloseCompleted;
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        System.IAsyncResult PollServiceSoap.BeginGetPoll(string id, System.AsyncCallback callback, object asyncState) {
+            return base.Channel.BeginGetPoll(id, callback, asyncState);
+        }
+        
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        SimplePoll PollServiceSoap.EndGetPoll(System.IAsyncResult result) {
+            return base.Channel.EndGetPoll(result);
+        }
+        
+        private System.IAsyncResult OnBeginGetPoll(object[] inValues, System.AsyncCallback callback, object asyncState) {
+            string id = ((string)(inValues[0]));
+            return ((PollServiceSoap)(this)).BeginGetPoll(id, callback, asyncState);
+        }
+        
+        private object[] OnEndGetPoll(System.IAsyncResult result) {
+            SimplePoll retVal = ((PollServiceSoap)(this)).EndGetPoll(result);
+            return new object[] {
+                    retVal};
+        }
+        
+        private void OnGetPollCompleted(object state) {
+            if ((this.GetPollCompleted != null)) {
+                InvokeAsyncCompletedEventArgs e = ((InvokeAsyncCompletedEventArgs)(state));
+                this.GetPollCompleted(this, new GetPollCompletedEventArgs(e.Results, e.Error, e.Cancelled, e.UserState));
+            }
+        }
+        
+        /// <remarks/>
+        public void GetPollAsync(string id) {
+            this.GetPollAsync(id, null);
+        }
+        
+        /// <remarks/>
+        public void GetPollAsync(string id, object userState) {
+            if ((this.onBeginGetPollDelegate == null)) {
+                this.onBeginGetPollDelegate = new BeginOperationDelegate(this.OnBeginGetPoll);
+            }
+            if ((this.onEndGetPollDelegate == null)) {
+                this.onEndGetPollDelegate = new EndOperationDelegate(this.OnEndGetPoll);
+            }
+            if ((this.onGetPollCompletedDelegate == null)) {
+                this.onGetPollCompletedDelegate = new System.Threading.SendOrPostCallback(this.OnGetPollCompleted);
+            }
+            base.InvokeAsync(this.onBeginGetPollDelegate, new object[] {
+                        id}, this.onEndGetPollDelegate, this.onGetPollCompletedDelegate, userState);
+        }
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        System.IAsyncResult PollServiceSoap.BeginAddPollVote(SimplePoll poll, System.AsyncCallback callback, object asyncState) {
+            return base.Channel.BeginAddPollVote(poll, callback, asyncState);
+        }
+        
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        bool PollServiceSoap.EndAddPollVote(System.IAsyncResult result) {
+            return base.Channel.EndAddPollVote(result);
+        }
+        
+        private System.IAsyncResult OnBeginAddPollVote(object[] inValues, System.AsyncCallback callback, object asyncState) {
+            SimplePoll poll = ((SimplePoll)(inValues[0]));
+            return ((PollServiceSoap)(this)).BeginAddPollVote(poll, callback, asyncState);
+        }
+        
+        private object[] OnEndAddPollVote(System.IAsyncResult result) {
+            bool retVal = ((PollServiceSoap)(this)).EndAddPollVote(result);
+            return new object[] {
+                    retVal};
+        }
+        
+        private void OnAddPollVoteCompleted(object state) {
+            if ((this.AddPollVoteCompleted != null)) {
+                InvokeAsyncCompletedEventArgs e = ((InvokeAsyncCompletedEventArgs)(state));
+                this.AddPollVoteCompleted(this, new AddPollVoteCompletedEventArgs(e.Results, e.Error, e.Cancelled, e.UserState));
+            }
+        }
+        
+        /// <remarks/>
+        public void AddPollVoteAsync(SimplePoll poll) {
+            this.AddPollVoteAsync(poll, null);
+        }
+        
+        /// <remarks/>
+        public void AddPollVoteAsync(SimplePoll poll, object userState) {
+            if ((this.onBeginAddPollVoteDelegate == null)) {
+                this.onBeginAddPollVoteDelegate = new BeginOperationDelegate(this.OnBeginAddPollVote);
+            }
+            if ((this.onEndAddPollVoteDelegate == null)) {
+                this.onEndAddPollVoteDelegate = new EndOperationDelegate(this.OnEndAddPollVote);
+            }
+            if ((this.onAddPollVoteCompletedDelegate == null)) {
+                this.onAddPollVoteCompletedDelegate = new System.Threading.SendOrPostCallback(this.OnAddPollVoteCompleted);
+            }
+            base.InvokeAsync(this.onBeginAddPollVoteDelegate, new object[] {
+                        poll}, this.onEndAddPollVoteDelegate, this.onAddPollVoteCompletedDelegate, userState);
+        }
+        
+        private System.IAsyncResult OnBeginOpen(object[] inValues, System.AsyncCallback callback, object asyncState) {
+            return ((System.ServiceModel.ICommunicationObject)(this)).BeginOpen(callback, asyncState);
+        }
+        
+        private object[] OnEndOpen(System.IAsyncResult result) {
+            ((System.ServiceModel.ICommunicationObject)(this)).EndOpen(result);
+            return null;
+        }
+        
+        private void OnOpenCompleted(object state) {
+            if ((this.OpenCompleted != null)) {
+                InvokeAsyncCompletedEventArgs e = ((InvokeAsyncCompletedEventArgs)(state));
+                this.OpenCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(e.Error, e.Cancelled, e.UserState));
+            }
+        }
+        
+        /// <remarks/>
+        public void OpenAsync() {
+            this.OpenAsync(null);
+        }
+        
+        /// <remarks/>
+        public void OpenAsync(object userState) {
+            if ((this.onBeginOpenDelegate == null)) {
+                this.onBeginOpenDelegate = new BeginOperationDelegate(this.OnBeginOpen);
+            }
+            if ((this.onEndOpenDelegate == null)) {
+                this.onEndOpenDelegate = new EndOperationDelegate(this.OnEndOpen);
+            }
+            if ((this.onOpenCompletedDelegate == null)) {
+                this.onOpenCompletedDelegate = new System.Threading.SendOrPostCallback(this.OnOpenCompleted);
+            }
+            base.InvokeAsync(this.onBeginOpenDelegate, null, this.onEndOpenDelegate, this.onOpenCompletedDelegate, userState);
+        }
+        
+        private System.IAsyncResult OnBeginClose(object[] inValues, System.AsyncCallback callback, object asyncState) {
+            return ((System.ServiceModel.ICommunicationObject)(this)).BeginClose(callback, asyncState);
+        }
+        
+        private object[] OnEndClose(System.IAsyncResult result) {
+            ((System.ServiceModel.ICommunicationObject)(this)).EndClose(result);
+            return null;
+        }
+        
+        private void OnCloseCompleted(object state) {
+            if ((this.CloseCompleted != null)) {
+                InvokeAsyncCompletedEventArgs e = ((InvokeAsyncCompletedEventArgs)(state));
+                this.CloseCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(e.Error, e.Cancelled, e.UserState));
+            }
+        }
+        
+        /// <remarks/>
+        public void CloseAsync() {
+            this.CloseAsync(null);
+        }
+        
+        /// <remarks/>
+        public void CloseAsync(object userState) {
+            if ((this.onBeginCloseDelegate == null)) {
+                this.onBeginCloseDelegate = new BeginOperationDelegate(this.OnBeginClose);
+            }
+            if ((this.onEndCloseDelegate == null)) {
+                this.onEndCloseDelegate = new EndOperationDelegate(this.OnEndClose);
+            }
+            if ((this.onCloseCompletedDelegate == null)) {
+                this.onCloseCompletedDelegate = new System.Threading.SendOrPostCallback(this.OnCloseCompleted);
+            }
+            base.InvokeAsync(this.onBeginCloseDelegate, null, this.onEndCloseDelegate, this.onCloseCompletedDelegate, userState);
+        }
+        
+        protected override PollServiceSoap CreateChannel() {
+            return new PollServiceSoapClientChannel(this);
+        }
+        
+        private class PollServiceSoapClientChannel : ChannelBase<PollServiceSoap>, PollServiceSoap {
+            
+            public PollServiceSoapClientChannel(System.ServiceModel.ClientBase<PollServiceSoap> client) : 
+                    base(client) {
+            }
+            
+            public System.IAsyncResult BeginGetPoll(string id, System.AsyncCallback callback, object asyncState) {
+                object[] _args = new object[1];
+                _args[0] = id;
+                System.IAsyncResult _result = base.BeginInvoke("GetPoll", _args, callback, asyncState);
+                return _result;
+            }
+            
+            public SimplePoll EndGetPoll(System.IAsyncResult result) {
+                object[] _args = new object[0];
+                SimplePoll _result = ((SimplePoll)(base.EndInvoke("GetPoll", _args, result)));
+                return _result;
+            }
+            
+            public System.IAsyncResult BeginAddPollVote(SimplePoll poll, System.AsyncCallback callback, object asyncState) {
+                object[] _args = new object[1];
+                _args[0] = poll;
+                System.IAsyncResult _result = base.BeginInvoke("AddPollVote", _args, callback, asyncState);
+                return _result;
+            }
+            
+            public bool EndAddPollVote(System.IAsyncResult result) {
+                object[] _args = new object[0];
+                bool _result = ((bool)(base.EndInvoke("AddPollVote", _args, result)));
+                return _result;
+            }
+        }
+    }
+}
+namespace AllaRio.PhoneControls {
+    /// <summary>
+    /// Launches the marketplace detail page.
+    /// </summary>
+    public class LaunchMarketplaceDetailsBehavior : System.Windows.Interactivity.Behavior<System.Windows.Controls.Button> , System.ComponentModel.INotifyPropertyChanged {
+        #region PropertyChanged
+
+        /// <summary>
+        /// Implements INotifyPropertyChanged
+        /// </summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Helper method to raise a property changed event
+        /// </summary>
+        /// <param name="propertyName"></param>
+        private void NotifyPropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+        #endregion
+
+
+        private string _appId;
+        /// <summary>
+        /// A wrapper class for Microsoft.Phone.Tasks.MarketplaceDetailTask. See http://msdn.microsoft.com/en-us/library/microsoft.phone.tasks.marketplacedetailtask(v=VS.92).aspx
+        /// </summary>
+        /// <remarks>
+        /// <p>
+        /// <b>A phone must have the Zune client installed for the detail page to load properly.</b>
+        /// </p>
+        /// <p>
+        /// <b>ApplicationId should be set to the Full App Id not the Product Id.</b><br/>
+        /// </p>
+        /// </remarks>
+        public string AppId {
+            get { return _appId; }
+            set {
+                if (value != _appId) {
+                    _appId = value;
+                    NotifyPropertyChanged("AppId");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called after the behavior is attached to an AssociatedObject.
+        /// </summary>
+        /// <remarks>Override this to hook up functionality to the AssociatedObject.</remarks>
+        protected override void OnAttached() {
+            AssociatedObject.Click += AssociatedObject_Click;
+            base.OnAttached();
+        }
+
+        /// <summary>
+        /// Called when the behavior is being detached from its AssociatedObject, but before it has actually occurred.
+        /// </summary>
+        /// <remarks>Override this to unhook functionality from the AssociatedObject.</remarks>
+        protected override void OnDetaching() {
+            AssociatedObject.Click -= AssociatedObject_Click;
+            base.OnDetaching();
+        }
+
+        private void AssociatedObject_Click(object sender, global::System.Windows.RoutedEventArgs e) {
+            var button = AssociatedObject;
+            if (button != null) {
+                try {
+                    var marketplaceManufacturerTask = new global::Microsoft.Phone.Tasks.MarketplaceDetailTask {
+                        ContentType = global::Microsoft.Phone.Tasks.MarketplaceContentType.Applications,
+                        ContentIdentifier = new Guid(this.AppId).ToString()
+                    };
+                    marketplaceManufacturerTask.Show();
+                } catch (System.InvalidOperationException) {
+                } catch (Exception ex) {
+                    System.Diagnostics.Debug.WriteLine(ex.Message);
+                }
+            }
+        }
+    }
+}
+namespace AllaRio.PhoneControls {
+    /// <summary>
+    /// Shows a MessageBox with an optional caption and message.
+    /// </summary>
+    public class LaunchMessageBoxBehavior : System.Windows.Interactivity.Behavior<System.Windows.Controls.Button> , System.ComponentModel.INotifyPropertyChanged {
+        #region PropertyChanged
+
+        /// <summary>
+        /// Implements INotifyPropertyChanged
+        /// </summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Helper method to raise a property changed event
+        /// </summary>
+        /// <param name="propertyName"></param>
+        private void NotifyPropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+        #endregion
+
+
+        private string _message;
+        /// <summary>
+        /// Text to display in the body of the MessageBox. 
+        /// </summary>
+        public string Message {
+            get { return _message; }
+            set {
+                if (value != _message) {
+                    _message = value;
+
+                    NotifyPropertyChanged("Message");
+                }
+            }
+        }
+
+        private string _caption;
+        /// <summary>
+        /// Text to display on the title of the MessageBox. 
+        /// </summary>
+        public string Caption {
+            get { return _caption; }
+            set {
+                if (value != _caption) {
+                    _caption = value;
+
+                    NotifyPropertyChanged("Caption");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called after the behavior is attached to an AssociatedObject.
+        /// </summary>
+        /// <remarks>Override this to hook up functionality to the AssociatedObject.</remarks>
+        protected override void OnAttached() {
+            AssociatedObject.Click += AssociatedObject_Click;
+            base.OnAttached();
+        }
+
+        /// <summary>
+        /// Called when the behavior is being detached from its AssociatedObject, but before it has actually occurred.
+        /// </summary>
+        /// <remarks>Override this to unhook functionality from the AssociatedObject.</remarks>
+        protected override void OnDetaching() {
+            AssociatedObject.Click -= AssociatedObject_Click;
+            base.OnDetaching();
+        }
+
+        private void AssociatedObject_Click(object sender, global::System.Windows.RoutedEventArgs e) {
+            var button = AssociatedObject;
+            if (button != null) {
+                try {
+                    global::System.Windows.MessageBox.Show(this.Message, this.Caption, global::System.Windows.MessageBoxButton.OK);
+                } catch (Exception ex) {
+                    System.Diagnostics.Debug.WriteLine(ex.Message);
+                }
+            }
+        }
+
+    }
+}
+namespace AllaRio.PhoneControls {
+    using AllaRio.PhoneControls.PollService;
+
+    using global::System;
+    using global::System.Windows;
+    public class AdManager {
+
+        System.Threading.Timer _timer = null;
+
+        private static AdManager _current = null;
+        public static AdManager Current {
+            get {
+                if (_current == null) {
+                    _current = new AdManager(30000);
+                }
+                return _current;
+            }
+        }
+
+        private object _lock = new object();
+        private List<System.Windows.UIElement> _activeAds = new List<UIElement>();
+
+        /// <param name="adDuration"></param>
+        public AdManager(int adDuration) {
+            global::Microsoft.Advertising.Mobile.UI.AdControl.TestMode = false;
+            if (AdManager._current == null) {
+                AdManager._current = this;
+            }
+            if (adDuration > 0) {
+                _timer = new System.Threading.Timer((o) => {
+                    RequestAds();
+                }, null, adDuration, adDuration);
+            }
+        }
+
+        private void RequestAds() {
+            if (AllaRio.Util.NetworkMonitor.Current.IsNetworkReady()) {
+                lock (_lock) {
+                    foreach (var adUIElement in _activeAds) {
+                        {
+                            var msAd = adUIElement as global::Microsoft.Advertising.Mobile.UI.AdControl;
+                            if (msAd != null && !msAd.RotationEnabled) {
+                                try {
+                                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => {
+                                        try {
+                                            msAd.RequestNextAd();
+                                        } catch (Exception) {
+                                        }
+                                    });
+                                } catch (Exception) {
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <param name="container"></param>
+        /// <param name="showAds"></param>
+        /// <param name="provider"></param>
+        /// <param name="publisherId"></param>
+        /// <param name="adSetId"></param>
+        public UIElement GenerateAndPlaceAdControl(UIElement container, bool showAds, AdProvider provider, string publisherId, string adSetId, Uri serviceEndpoint) {
+            UIElement adUIElement = null;
+
+            showAds = false;
+            if (showAds) {
+                switch (provider) {
+                    case AdProvider.AdDuplex:
+                        if (AllaRio.Util.NetworkMonitor.Current.IsNetworkReady()) {
+                            adUIElement = new global::AdDuplex.AdControl() {
+                                AppId = adSetId,
+                                Width = 480, Height = 80,
+                                VerticalAlignment = global::System.Windows.VerticalAlignment.Bottom,
+                                HorizontalAlignment = global::System.Windows.HorizontalAlignment.Left
+                            };
+                        }
+                        break;
+                    case AdProvider.Microsoft:
+                        if (AllaRio.Util.NetworkMonitor.Current.IsNetworkReady()) {
+                            adUIElement = new global::Microsoft.Advertising.Mobile.UI.AdControl(publisherId, adSetId, global::Microsoft.Advertising.Mobile.UI.AdModel.Contextual, false) {
+                                Width = 480, Height = 80,
+                                VerticalAlignment = global::System.Windows.VerticalAlignment.Bottom,
+                                HorizontalAlignment = global::System.Windows.HorizontalAlignment.Left
+                            };
+                        }
+                        break;
+                    case AdProvider.CrazyHotServer:
+                        try {
+                            adUIElement = new ServerBasedAdControl(serviceEndpoint) {
+                                Width = 480, Height = 80
+                            };
+                            ((ServerBasedAdControl)adUIElement).LoadRemoteAd();
+                        } catch {
+                        }
+                        break;
+                    default:
+                        adUIElement = null;
+                        break;
+                }
+            }
+            {
+                var pnl = container as global::System.Windows.Controls.StackPanel;
+                {
+                    {
+                        {
+                            if (pnl != null) {
+                                if (adUIElement != null) {
+                                    UnloadAllAds(pnl);
+                                    pnl.Children.Add(adUIElement);
+                                    pnl.Unloaded += new RoutedEventHandler(pnl_Unloaded);
+                                    lock (_lock) {
+                                        _activeAds.Add(adUIElement);
+                                    }
+                                } else {
+                                    pnl.Height = 0;
+                                    pnl.Visibility = global::System.Windows.Visibility.Collapsed;
+                                    try {
+                                        var row = global::System.Windows.Controls.Grid.GetRow(pnl);
+                                        var grdParent = Util.Util.FindParentOfType<global::System.Windows.Controls.Grid>(pnl);
+                                        grdParent.RowDefinitions[row].Height = new global::System.Windows.GridLength(0);
+                                    } catch {
+                                    }
+                                }
+                            }
+                            return adUIElement;
+                        }
+                    }
+                }
+            }
+        }
+
+        void pnl_Unloaded(object sender, RoutedEventArgs e) {
+            UnloadAllAds(sender as global::System.Windows.Controls.StackPanel);
+        }
+
+        private void UnloadAllAds(global::System.Windows.Controls.StackPanel container) {
+            try {
+                if (container != null) {
+                    container.Unloaded -= new RoutedEventHandler(pnl_Unloaded);
+                    if (container.Children != null) {
+                        while (container.Children.Count > 0) {
+                            UIElement adUIElement = container.Children[0];
+                            container.Children.Remove(adUIElement);
+                            lock (_lock) {
+                                if (_activeAds.Contains(adUIElement)) {
+                                    _activeAds.Remove(adUIElement);
+                                }
+                            }
+                            adUIElement = null;
+                        }
+                    }
+                }
+            } catch (Exception) {
+                // Do nothing
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Windows.Data;
+
+namespace AllaRio.Util.ValueConverters
+{
+    public class CollectionVisibilityConverter : IValueConverter
+    {
+        /// <summary>
+        /// A true value dims the element to 0.25 opacity; anything else gives full opacity. The 1
+        /// is boxed as an int, not a double.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (ConvertEx.SafeToBoolean(value))
+            {
+                return 0.25;
+            }
+            return 1;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
