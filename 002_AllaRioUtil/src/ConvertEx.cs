@@ -6,7 +6,7 @@ namespace AllaRio.Util
   /// <summary>
   /// A class to isolate/wrap Convert.xxxxx type casting methods
   /// </summary>
-  public class ConvertEx
+  public static class ConvertEx
   {
     /// <summary>
     /// Determines if an input can be converted to a number
@@ -35,7 +35,7 @@ namespace AllaRio.Util
     /// </summary>
     /// <param name="o">The input object</param>
     /// <returns>True/False. Returns false on exception.</returns>
-    public static bool SafeToBoolean(object o)
+    public static bool SafeToBoolean(this object o)
     {
       try
       {
@@ -116,7 +116,7 @@ namespace AllaRio.Util
     /// </summary>
     /// <param name="o">The input object</param>
     /// <returns>The object as a string - string.empty on exception</returns>
-    public static string SafeToString(object o)
+    public static string SafeToString(this object o)
     {
       try
       {

@@ -93,7 +93,7 @@ namespace AllaRio.Util
 		/// might be null.</param>
 		/// <param name="cVs">(cookie values) same as rVs</param>
 		/// <returns>Url to the redirect choose.</returns>
-		public string GetRedirectUrl(string rId, string rC, string[] rVs, string[] cVs)
+		public string GetRedirectUrl(string rId, string rC = null, string[] rVs = null, string[] cVs = null)
 		{
 			// Arguments are appended without escaping, so callers must pass values that are
 			// already encoded for a query string.

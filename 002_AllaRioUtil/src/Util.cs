@@ -10,7 +10,7 @@ namespace AllaRio.Util
   /// Defines a class that contains a number of general-purpose methods (somewhat reminiscent of the
   /// VisualBasic namespace
   /// </summary>
-  public class Util
+  public static class Util
   {
     /// <summary>
     /// Returns true if the light theme is enabled (false if the dark theme)
@@ -83,7 +83,7 @@ namespace AllaRio.Util
     /// Searching starts at the parent, not the element itself, and stops at the first parent that
     /// is not a FrameworkElement. If nothing matches, the result is default(T).
     /// </summary>
-    public static T FindParentOfType<T>(FrameworkElement element)
+    public static T FindParentOfType<T>(this FrameworkElement element)
     {
       FrameworkElement parentAsElement = VisualTreeHelper.GetParent(element) as FrameworkElement;
       while(null != parentAsElement)
