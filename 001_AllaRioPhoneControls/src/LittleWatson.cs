@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
+using System.Net;
 using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Controls;
 using AllaRio.Util;

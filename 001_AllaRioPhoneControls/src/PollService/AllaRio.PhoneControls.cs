@@ -672,7 +672,7 @@ namespace AllaRio.PhoneControls {
                             };
                         }
                         break;
-                    case AdProvider.CrazyHotServer:
+                    case AdProvider.CalriVexServer:
                         try {
                             adUIElement = new ServerBasedAdControl(serviceEndpoint) {
                                 Width = 480, Height = 80
