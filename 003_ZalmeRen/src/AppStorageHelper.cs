@@ -27,12 +27,12 @@ namespace ZalmeRen
             ViewModel viewModel = StorageHelper.Load<ViewModel>(new ViewModel(), CommonConstants.ViewModelFilename);
             if( viewModel.MainPageDataLoading || viewModel.NetworkFailure )  //in case rebooted midway or lost connection midway
             {
-                viewModel.TodaysNewsLoadingState = DataLoadingState.NotLoaded;
-                viewModel.SportsNewsLoadingState =  DataLoadingState.NotLoaded;
-                viewModel.VideoNewsLoadingState = DataLoadingState.NotLoaded;
-                viewModel.SearchNewsLoadingState = DataLoadingState.NotLoaded;
-                viewModel.AudioNewsLoadingState = DataLoadingState.NotLoaded;
-                viewModel.OpinionNewsLoadingState = DataLoadingState.NotLoaded;
+                viewModel.TodaysNewsLoadingState = DataLoadingState.Uninitialized;
+                viewModel.SportsNewsLoadingState =  DataLoadingState.Uninitialized;
+                viewModel.VideoNewsLoadingState = DataLoadingState.Uninitialized;
+                viewModel.SearchNewsLoadingState = DataLoadingState.Uninitialized;
+                viewModel.AudioNewsLoadingState = DataLoadingState.Uninitialized;
+                viewModel.OpinionNewsLoadingState = DataLoadingState.Uninitialized;
             }
             return viewModel;
         }

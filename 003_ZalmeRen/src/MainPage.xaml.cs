@@ -153,8 +153,8 @@ namespace ZalmeRen
 
             // Reload when data is neither loaded nor loading, or when the last refresh is stale. A
             // refresh 31 minutes ago reloads even if complete; one 29 minutes ago does not.
-            if ((App.ViewModel.TodaysNewsLoadingState.Equals(DataLoadingState.Complete) == false
-                && App.ViewModel.TodaysNewsLoadingState.Equals(DataLoadingState.Loading) == false)
+            if ((App.ViewModel.TodaysNewsLoadingState.Equals(DataLoadingState.LoadComplete) == false
+                && App.ViewModel.TodaysNewsLoadingState.Equals(DataLoadingState.LoadInProgress) == false)
                 || App.ViewModel.LastDataRefresh < DateTime.Now.AddMinutes(-30))
             {
                 App.ViewModel.LoadAllDataAsync();
@@ -201,7 +201,7 @@ namespace ZalmeRen
                             _internalAdDisplayComplete = true;
                             App.AdManager.GenerateAndPlaceAdControl(_pnlAds,
                                 true,
-                                AdProvider.AppNet,
+                                AdProvider.Internal,
                                 null,
                                 null,
                                 new Uri("http://www.service-host.example/app/adservice.asmx"));

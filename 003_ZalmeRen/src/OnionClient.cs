@@ -151,7 +151,7 @@ namespace ZalmeRen
             // initialize the data object
             this.DataItems = new ObservableCollection<NewsItem>();
 
-            this.LoadingState = DataLoadingState.Initial;
+            this.LoadingState = DataLoadingState.Uninitialized;
             this.ClientSourceFormat = OnionClientSourceFormat.Uninitialized;
         }
 
@@ -172,7 +172,7 @@ namespace ZalmeRen
 
             if (!App.NetworkMonitor.IsNetworkReady())
             {
-                this.LoadingState = DataLoadingState.NoNetwork;
+                this.LoadingState = DataLoadingState.LoadFailed;
                 return;
             }
             else
@@ -190,7 +190,7 @@ namespace ZalmeRen
                     && !String.IsNullOrEmpty(this.FeedUris[0])
                         && !this.FeedUris[0].Contains("http://mobile."))
                 {
-                    this.LoadingState = DataLoadingState.Loading;
+                    this.LoadingState = DataLoadingState.LoadInProgress;
 
                     // This request only follows redirects to learn the final address; the response
                     // body is never read.
@@ -207,9 +207,9 @@ namespace ZalmeRen
                             App.RootFrame.Dispatcher.BeginInvoke(() =>
                             {
                                 this.FeedUris[0] = response.ResponseUri.ToString().ToLower().Replace(@"http://www.", @"http://mobile.");
-                                // State goes back to Initial so that the recursive call passes the
+                                // State goes back to Uninitialized so that the recursive call passes the
                                 // idle-at-index-0 check and starts the real download.
-                                this.LoadingState = DataLoadingState.Initial;
+                                this.LoadingState = DataLoadingState.Uninitialized;
                                 this.DownloadDataAsync(state);
                             });
                         }
@@ -218,7 +218,7 @@ namespace ZalmeRen
                             // if it fails, then show the no network view and log the failure
                             App.RootFrame.Dispatcher.BeginInvoke(() =>
                             {
-                                this.LoadingState = DataLoadingState.NoNetwork;
+                                this.LoadingState = DataLoadingState.LoadFailed;
                                 App.ViewModel.LogUsageToService("ex-dda",
                                     String.Format("failed to get mobile URL: {0}", ex.Message));
                             });
@@ -231,10 +231,10 @@ namespace ZalmeRen
             // A new load may start only when idle at index 0; a follow-up call for the next URI is
             // accepted only while Loading with the index past 0. Any other call is dropped, so a
             // second request made mid-load is ignored rather than interleaved.
-            if ((!this.LoadingState.Equals(DataLoadingState.Loading) && _currentUriIndex == 0)
-                || (this.LoadingState.Equals(DataLoadingState.Loading) && _currentUriIndex > 0))
+            if ((!this.LoadingState.Equals(DataLoadingState.LoadInProgress) && _currentUriIndex == 0)
+                || (this.LoadingState.Equals(DataLoadingState.LoadInProgress) && _currentUriIndex > 0))
             {
-                this.LoadingState = DataLoadingState.Loading;
+                this.LoadingState = DataLoadingState.LoadInProgress;
 
                 // An empty URI starts no download, so no completion fires and LoadingState stays
                 // Loading.
@@ -257,7 +257,7 @@ namespace ZalmeRen
                                                              // index unchanged and the partial text kept; the
                                                              // next call resumes from this URI only if the state
                                                              // check above lets it through.
-                                                             this.LoadingState = DataLoadingState.NoNetwork;
+                                                             this.LoadingState = DataLoadingState.LoadFailed;
                                                          }
                                                          else
                                                          {
@@ -334,7 +334,7 @@ namespace ZalmeRen
             catch (Exception ex)
             {
                 // if the feed cannot be read, then put up the nonetwork view
-                this.LoadingState = DataLoadingState.NoNetwork;
+                this.LoadingState = DataLoadingState.LoadFailed;
             }
 
             return newItems;
@@ -585,7 +585,7 @@ namespace ZalmeRen
                     break;
             }
 
-            this.LoadingState = DataLoadingState.Completed;
+            this.LoadingState = DataLoadingState.LoadComplete;
         }
 
         #endregion

@@ -440,7 +440,7 @@ namespace ZalmeRen
                     NotifyPropertyChanged("TodaysNewsLoadingState");
                     NotifyPropertyChanged("MainPageDataLoading");
                     SetNetworkFailure(value);
-                    if (value.Equals(DataLoadingState.Complete))
+                    if (value.Equals(DataLoadingState.LoadComplete))
                         LastDataRefresh = System.DateTime.Now;
                 }
             }
@@ -602,12 +602,12 @@ namespace ZalmeRen
         {
             switch (state)
             {
-                case DataLoadingState.NetworkError:
+                case DataLoadingState.LoadFailed:
                     {
                         NetworkFailure = true;
                         return;
                     }
-                case DataLoadingState.Complete:
+                case DataLoadingState.LoadComplete:
                     {
                         NetworkFailure = false;
                         return;
@@ -622,17 +622,17 @@ namespace ZalmeRen
             // a disabled feed can't keep the indicator on.
             get
             {
-                if (App.UserSettings.ShowCategoryToday && TodaysNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategoryToday && TodaysNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
-                if (App.UserSettings.ShowCategorySports && SportsNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategorySports && SportsNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
-                if (App.UserSettings.ShowCategoryVideo && VideoNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategoryVideo && VideoNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
-                if (App.UserSettings.ShowCategorySearch && SearchNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategorySearch && SearchNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
-                if (App.UserSettings.ShowCategoryAudio && AudioNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategoryAudio && AudioNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
-                if (App.UserSettings.ShowCategoryPopular && PopularNewsLoadingState.Equals(DataLoadingState.Loading))
+                if (App.UserSettings.ShowCategoryPopular && PopularNewsLoadingState.Equals(DataLoadingState.LoadInProgress))
                     return true;
                 
                 return false;
@@ -807,7 +807,7 @@ namespace ZalmeRen
                 {
                     d = ni.Date,
                     t = ni.Title,
-                    iT = (OnionService.NewsItemType)ni.ItemType,
+                    iT = (OnionService.NewsItemType)Enum.Parse(typeof(OnionService.NewsItemType), ni.ItemType.ToString()),
                     u = ni.RawArticleUrl,
                     aU = ni.AudioUrl,
                     vU = ni.VideoUrl,
@@ -899,13 +899,13 @@ namespace ZalmeRen
 
         /// <summary>
         /// On Complete, replaces the list, tags every item as text or image, and starts the body
-        /// prefetch. The token is freed on Complete or NetworkError. The state is published last,
+        /// prefetch. The token is freed on LoadComplete or LoadFailed. The state is published last,
         /// through the dispatcher.
         /// </summary>
         private void TodaysNews_DataLoading(object sender, DataLoadingEventArgs e)
         {
             // Check completion state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 OnionClient client = sender as OnionClient;
                 // The list is rebuilt from scratch on each load, so items left over from an
@@ -921,7 +921,7 @@ namespace ZalmeRen
             }
 
             // Check for complete state or any possible error state.
-            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.Complete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.NetworkError)
+            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadComplete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadFailed)
             {
                 // Release the background thread if in any end state.
                 LoadNewsItemListState state = e.UserState as LoadNewsItemListState;
@@ -963,7 +963,7 @@ namespace ZalmeRen
         private void SportsNews_DataLoading(object sender, DataLoadingEventArgs e)
         {
             // Check completion state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 OnionClient client = sender as OnionClient;
                 SportsNewsItems.Clear();
@@ -976,7 +976,7 @@ namespace ZalmeRen
             }
 
             // Check for complete state or any possible error state.
-            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.Complete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.NetworkError)
+            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadComplete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadFailed)
             {
                 // Release the background thread if in any end state.
                 LoadNewsItemListState state = e.UserState as LoadNewsItemListState;
@@ -1021,7 +1021,7 @@ namespace ZalmeRen
         private void SearchResults_DataLoading(object sender, DataLoadingEventArgs e)
         {
             // Check completion state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 OnionClient client = sender as OnionClient;
                 client.DataLoading -= new DataLoadingEventHandler(SearchResults_DataLoading);
@@ -1086,7 +1086,7 @@ namespace ZalmeRen
         private void VideoNews_DataLoading(object sender, DataLoadingEventArgs e)
         {
             // Check completion state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 OnionClient client = sender as OnionClient;
                 VideoNewsItems.Clear();
@@ -1100,7 +1100,7 @@ namespace ZalmeRen
             }
 
             // Check for complete state or any possible error state.
-            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.Complete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.NetworkError)
+            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadComplete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadFailed)
             {
                 // Release the background thread if in any end state.
                 LoadNewsItemListState state = e.UserState as LoadNewsItemListState;
@@ -1142,7 +1142,7 @@ namespace ZalmeRen
         private void AudioNews_DataLoading(object sender, DataLoadingEventArgs e)
         {
             // Check completion state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 OnionClient client = sender as OnionClient;
                 AudioNewsItems.Clear();
@@ -1157,7 +1157,7 @@ namespace ZalmeRen
             }
 
             // Check for complete state or any possible error state.
-            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.Complete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.NetworkError)
+            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadComplete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadFailed)
             {
                 // Release the background thread if in any end state.
                 LoadNewsItemListState state = e.UserState as LoadNewsItemListState;
@@ -1185,7 +1185,7 @@ namespace ZalmeRen
             {
                 // Asks for the top 10 popular items; the meaning of 7 is set by the service.
                 OnionService.GetPopularItemsAsync(UsageInformation, 10, 7);
-                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.Loading;
+                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.LoadInProgress;
             }
             catch (Exception)
             {
@@ -1193,7 +1193,7 @@ namespace ZalmeRen
         }
 
         /// <summary>
-        /// An error logs and marks NetworkError. Otherwise each SimpleNewsItem is mapped back to a
+        /// An error logs and marks LoadFailed. Otherwise each SimpleNewsItem is mapped back to a
         /// NewsItem with the same fields AddPopularNewsItem sends, and the details are then
         /// prefetched.
         /// </summary>
@@ -1203,7 +1203,7 @@ namespace ZalmeRen
             if (e.Error != null)
             {
                 LogUsageToService("ex-load-pop", e.Error.Message);
-                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.NetworkError;
+                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.LoadFailed;
             }
             else // No error.
             {
@@ -1216,7 +1216,7 @@ namespace ZalmeRen
                     {
                         Date = sni.d,
                         Title = sni.t,
-                        ItemType = (NewsItemType)sni.iT,
+                        ItemType = (NewsItemType)Enum.Parse(typeof(NewsItemType), sni.iT.ToString()),
                         RawArticleUrl = sni.u,
                         AudioUrl = sni.aU,
                         VideoUrl = sni.vU,
@@ -1224,7 +1224,7 @@ namespace ZalmeRen
                     };
                     this.PopularNewsItems.Add(ni);
                 }
-                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.Complete;
+                this.PopularNewsLoadingState = AllaRio.Util.Data.DataLoadingState.LoadComplete;
                 this.BackgroundLoadNewsItemDetail(NewsItemGroup.PopularNews);
             }
         }
@@ -1322,14 +1322,14 @@ namespace ZalmeRen
             NewsItem item = nState.Item;
             bool tryMobile = nState.TryMobile;
 
-            // A forced load is logged and resets the article state to Disabled, so the details
+            // A forced load is logged and resets the article state to Uninitialized, so the details
             // page sees a fresh transition when the real state arrives.
             if (nState.Force)
             {
                 this.LogUsageToService("load-ni", string.Format("mobile={0} | {1}", tryMobile.ToString(), item.Title));
                 App.RootFrame.Dispatcher.BeginInvoke(() =>
                 {
-                    ArticleDetailsLoadingState = DataLoadingState.Disabled;
+                    ArticleDetailsLoadingState = DataLoadingState.Uninitialized;
                 });
             }
 
@@ -1361,7 +1361,7 @@ namespace ZalmeRen
             // Re-set the uri each time in case the app setting has changed.
             OnionClient newsItemClient = new OnionClient()
             {
-                ClientSourceFormat = (tryMobile == true) ? OnionClientSourceFormat.MobileArticle : OnionClientSourceFormat.Html,
+                ClientSourceFormat = (tryMobile == true) ? OnionClientSourceFormat.MobileArticle : OnionClientSourceFormat.WebArticle,
                 FeedUris = new List<string>() { item.RawArticleUrl }
             };
             // Register the method to take action when the data is populated.
@@ -1374,8 +1374,8 @@ namespace ZalmeRen
         /// Handles every loading-state change of one article client. A mobile-article result that
         /// still isn't complete is retried once as full HTML with the same state and token. An
         /// incomplete HTML result removes the item from its group and deletes its stored copy. A
-        /// complete result is saved to storage. The token is disposed only on Complete or
-        /// NetworkError, so other states keep the pool slot held.
+        /// complete result is saved to storage. The token is disposed only on LoadComplete or
+        /// LoadFailed, so other states keep the pool slot held.
         /// </summary>
         private void NewsItemDetails_DataLoading(object sender, DataLoadingEventArgs e)
         {
@@ -1384,7 +1384,7 @@ namespace ZalmeRen
             NewsItem item = state.Item;
 
             // Check for complete state or any possible error state.
-            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.Complete))
+            if (e.LoadingState.Equals(AllaRio.Util.Data.DataLoadingState.LoadComplete))
             {
                 // Needs both a user state and at least one parsed item; an empty result leaves the
                 // item untouched, though the token is still released below.
@@ -1401,8 +1401,8 @@ namespace ZalmeRen
                         // If this was a mobile client request, try again with the normal article page.
                         if (client.ClientSourceFormat.Equals(OnionClientSourceFormat.MobileArticle))
                         {
-                            // Flipping TryMobile before re-entering makes the retry use the Html
-                            // source format, and an Html result never retries again, so each item
+                            // Flipping TryMobile before re-entering makes the retry use the WebArticle
+                            // source format, and a WebArticle result never retries again, so each item
                             // gets at most two requests.
                             state.TryMobile = false;
                             // Recurse another request w/ updated state.
@@ -1439,7 +1439,7 @@ namespace ZalmeRen
             }
 
             // Check for complete state.
-            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.Complete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.NetworkError)
+            if (e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadComplete || e.LoadingState == AllaRio.Util.Data.DataLoadingState.LoadFailed)
             {
                 // Release the background thread if in any end state.
                 state.Token.Dispose();
