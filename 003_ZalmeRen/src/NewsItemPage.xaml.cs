@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using ZalmeRen.ViewModels;
 using ZalmeRen.OnionService;
 using AllaRio.Util;
 using AllaRio.PhoneControls;

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using System.ComponentModel;
-using AllaRio.PhoneControls.Sharing;
+using AllaRio.PhoneControls;
 using AllaRio.Util;
 using System.Xml.Serialization;
 
@@ -49,7 +49,7 @@ namespace ZalmeRen
 
             if (App.AppSettings.ShowAds)
                 {
-                    string OnionAd = App.AppSettings.GetAdProvider(2);
+                    AdProvider OnionAd = App.AppSettings.GetAdProvider(2);
                     App.AdManager.GenerateAndPlaceAdControl(this._pnlAds, App.AppSettings.ShowAds,
                        OnionAd,
                        App.AppSettings.AdPublisherIdList[2],
