@@ -57,6 +57,103 @@ namespace AllaRio.PhoneControls.PollService {
                 this.createdOnField = value;
             }
         }
+
+        private string iField;
+
+        private string dField;
+
+        private SimplePollItem[] itemsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string i {
+            get {
+                return this.iField;
+            }
+            set {
+                this.iField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string d {
+            get {
+                return this.dField;
+            }
+            set {
+                this.dField = value;
+            }
+        }
+
+        /// <remarks/>
+        public SimplePollItem[] Items {
+            get {
+                return this.itemsField;
+            }
+            set {
+                this.itemsField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://poll.example/")]
+    public partial class SimplePollItem {
+        
+        private int iField;
+
+        private string nField;
+
+        private string dField;
+
+        private int cField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int i {
+            get {
+                return this.iField;
+            }
+            set {
+                this.iField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string n {
+            get {
+                return this.nField;
+            }
+            set {
+                this.nField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string d {
+            get {
+                return this.dField;
+            }
+            set {
+                this.dField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int c {
+            get {
+                return this.cField;
+            }
+            set {
+                this.cField = value;
+            }
+        }
     }
     
     /// <remarks/>
@@ -65,6 +162,7 @@ namespace AllaRio.PhoneControls.PollService {
     public interface PollServiceSoap {
         
         /// <remarks/>
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/GetPoll", ReplyAction="*")]
         System.IAsyncResult BeginGetPoll(string id, System.AsyncCallback callback, object asyncState);
         
@@ -72,6 +170,7 @@ namespace AllaRio.PhoneControls.PollService {
         SimplePoll EndGetPoll(System.IAsyncResult result);
         
         /// <remarks/>
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/AddPollVote", ReplyAction="*")]
         System.IAsyncResult BeginAddPollVote(SimplePoll poll, System.AsyncCallback callback, object asyncState);
         
