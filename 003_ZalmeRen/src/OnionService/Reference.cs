@@ -112,6 +112,376 @@ namespace ZalmeRen.OnionService {
         /// <remarks/>
         Twitter,
     }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.233")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://services.example/onion/")]
+    public partial class OperationResponse : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        private bool promptUserField;
+        
+        private string messageToUserField;
+        
+        private string operationIdField;
+        
+        private string userResponseSubjectTemplateField;
+        
+        private string userResponseBodyTemplateField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public bool PromptUser {
+            get {
+                return this.promptUserField;
+            }
+            set {
+                this.promptUserField = value;
+                this.RaisePropertyChanged("PromptUser");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
+        public string MessageToUser {
+            get {
+                return this.messageToUserField;
+            }
+            set {
+                this.messageToUserField = value;
+                this.RaisePropertyChanged("MessageToUser");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
+        public string OperationId {
+            get {
+                return this.operationIdField;
+            }
+            set {
+                this.operationIdField = value;
+                this.RaisePropertyChanged("OperationId");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=3)]
+        public string UserResponseSubjectTemplate {
+            get {
+                return this.userResponseSubjectTemplateField;
+            }
+            set {
+                this.userResponseSubjectTemplateField = value;
+                this.RaisePropertyChanged("UserResponseSubjectTemplate");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=4)]
+        public string UserResponseBodyTemplate {
+            get {
+                return this.userResponseBodyTemplateField;
+            }
+            set {
+                this.userResponseBodyTemplateField = value;
+                this.RaisePropertyChanged("UserResponseBodyTemplate");
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.233")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://services.example/onion/")]
+    public partial class SimpleNewsItem : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        private System.DateTime dField;
+        
+        private string tField;
+        
+        private NewsItemType iTField;
+        
+        private string uField;
+        
+        private string aUField;
+        
+        private string vUField;
+        
+        private string tUField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime d {
+            get {
+                return this.dField;
+            }
+            set {
+                this.dField = value;
+                this.RaisePropertyChanged("d");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string t {
+            get {
+                return this.tField;
+            }
+            set {
+                this.tField = value;
+                this.RaisePropertyChanged("t");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public NewsItemType iT {
+            get {
+                return this.iTField;
+            }
+            set {
+                this.iTField = value;
+                this.RaisePropertyChanged("iT");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string u {
+            get {
+                return this.uField;
+            }
+            set {
+                this.uField = value;
+                this.RaisePropertyChanged("u");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string aU {
+            get {
+                return this.aUField;
+            }
+            set {
+                this.aUField = value;
+                this.RaisePropertyChanged("aU");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string vU {
+            get {
+                return this.vUField;
+            }
+            set {
+                this.vUField = value;
+                this.RaisePropertyChanged("vU");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string tU {
+            get {
+                return this.tUField;
+            }
+            set {
+                this.tUField = value;
+                this.RaisePropertyChanged("tU");
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.233")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://services.example/onion/")]
+    public partial class SimpleNameValuePair : object, System.ComponentModel.INotifyPropertyChanged {
+        
+        private string nField;
+        
+        private string vField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string n {
+            get {
+                return this.nField;
+            }
+            set {
+                this.nField = value;
+                this.RaisePropertyChanged("n");
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string v {
+            get {
+                return this.vField;
+            }
+            set {
+                this.vField = value;
+                this.RaisePropertyChanged("v");
+            }
+        }
+        
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class GetAppSettingsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public GetAppSettingsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class GetVersionInfoCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public GetVersionInfoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public SimpleNameValuePair[] Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((SimpleNameValuePair[])(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class LogOperationExCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public LogOperationExCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public OperationResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((OperationResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class ReportErrorExCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public ReportErrorExCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public OperationResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((OperationResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class AddPopularItemCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public AddPopularItemCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public OperationResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((OperationResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class GetPopularItemsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public GetPopularItemsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public SimpleNewsItem[] Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((SimpleNewsItem[])(this.results[0]));
+            }
+        }
+    }
 }
 
 #pragma warning restore 1591
