@@ -259,22 +259,27 @@ namespace AllaRio.PhoneControls.PollService {
         static partial void ConfigureEndpoint(System.ServiceModel.Description.ServiceEndpoint serviceEndpoint, System.ServiceModel.Description.ClientCredentials clientCredentials);
         
         /// <remarks/>
-        public PollServiceSoapClient() {
+        public PollServiceSoapClient() : 
+                base(PollServiceSoapClient.GetDefaultBinding(), PollServiceSoapClient.GetDefaultEndpointAddress()) {
+            ConfigureEndpoint(this.Endpoint, this.ClientCredentials);
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(PollServiceSoapClient.GetDefaultBinding(), PollServiceSoapClient.GetDefaultEndpointAddress()) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(PollServiceSoapClient.GetDefaultBinding(), new System.ServiceModel.EndpointAddress(remoteAddress)) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(PollServiceSoapClient.GetDefaultBinding(), remoteAddress) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
@@ -485,6 +490,17 @@ namespace AllaRio.PhoneControls.PollService {
         
         protected override PollServiceSoap CreateChannel() {
             return new PollServiceSoapClientChannel(this);
+        }
+        
+        private static System.ServiceModel.Channels.Binding GetDefaultBinding() {
+            System.ServiceModel.BasicHttpBinding result = new System.ServiceModel.BasicHttpBinding();
+            result.MaxBufferSize = int.MaxValue;
+            result.MaxReceivedMessageSize = int.MaxValue;
+            return result;
+        }
+        
+        private static System.ServiceModel.EndpointAddress GetDefaultEndpointAddress() {
+            return new System.ServiceModel.EndpointAddress("http://www.service-host.example/app/pollservice.asmx");
         }
         
         private class PollServiceSoapClientChannel : ChannelBase<PollServiceSoap>, PollServiceSoap {

@@ -66,19 +66,23 @@ namespace ZalmeRen.OnionService {
         
         private System.Threading.SendOrPostCallback onCloseCompletedDelegate;
         
-        public OnionServiceSoapClient() {
+        public OnionServiceSoapClient() : 
+                base(OnionServiceSoapClient.GetDefaultBinding(), OnionServiceSoapClient.GetDefaultEndpointAddress()) {
         }
         
         public OnionServiceSoapClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(OnionServiceSoapClient.GetDefaultBinding(), OnionServiceSoapClient.GetDefaultEndpointAddress()) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         public OnionServiceSoapClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(OnionServiceSoapClient.GetDefaultBinding(), new System.ServiceModel.EndpointAddress(remoteAddress)) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         public OnionServiceSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(OnionServiceSoapClient.GetDefaultBinding(), remoteAddress) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         public OnionServiceSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
@@ -572,6 +576,17 @@ namespace ZalmeRen.OnionService {
         
         protected override ZalmeRen.OnionService.OnionServiceSoap CreateChannel() {
             return new OnionServiceSoapClientChannel(this);
+        }
+        
+        private static System.ServiceModel.Channels.Binding GetDefaultBinding() {
+            System.ServiceModel.BasicHttpBinding result = new System.ServiceModel.BasicHttpBinding();
+            result.MaxBufferSize = int.MaxValue;
+            result.MaxReceivedMessageSize = int.MaxValue;
+            return result;
+        }
+        
+        private static System.ServiceModel.EndpointAddress GetDefaultEndpointAddress() {
+            return new System.ServiceModel.EndpointAddress("http://service.example/onion/OnionService.asmx");
         }
         
         private class OnionServiceSoapClientChannel : ChannelBase<ZalmeRen.OnionService.OnionServiceSoap>, ZalmeRen.OnionService.OnionServiceSoap {
