@@ -206,6 +206,16 @@ namespace PhoneStandIn
         /// <summary>Answers MessageBox.Show (text, caption, buttons); without it every box answers OK.</summary>
         public static Func<string, string, System.Windows.MessageBoxButton, System.Windows.MessageBoxResult> AnswerMessageBox;
 
+        /// <summary>Raised when an exception the app did not handle ends it.</summary>
+        public static event Action<Exception> Ended;
+
+        internal static void End(Exception e)
+        {
+            var ended = Ended;
+            if (ended != null)
+                ended(e);
+        }
+
         internal static void Report(string what)
         {
             var reported = Reported;

@@ -18,9 +18,6 @@ namespace System.Windows.Threading
             _thread.Start();
         }
 
-        /// <summary>Raised on the UI thread when an exception escapes queued work and the application does not handle it.</summary>
-        internal static event Action<Exception> Unhandled;
-
         public bool CheckAccess()
         {
             return Thread.CurrentThread == _thread;
@@ -80,8 +77,8 @@ namespace System.Windows.Threading
                 {
                     if (e is System.Reflection.TargetInvocationException && e.InnerException != null)
                         e = e.InnerException;
-                    if (!Application.RaiseUnhandledException(e) && Unhandled != null)
-                        Unhandled(e);
+                    if (!Application.RaiseUnhandledException(e))
+                        PhoneStandIn.Host.End(e);
                 }
                 finally
                 {

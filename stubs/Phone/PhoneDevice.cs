@@ -1,0 +1,477 @@
+// The phone's part, for the phone program and the tests: it starts the app from its manifest,
+// raises the lifetime events, takes commands standing in for the user's fingers and prints the
+// screen as text. It does the phone's part and no more: everything else is the app's own code on
+// the phone stand-in (stubs/WindowsPhone).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
+
+namespace PhoneStandIn
+{
+    public class PhoneDevice : IDisposable
+    {
+        public const string Help = "commands: tap NAME|TEXT, type NAME TEXT, check NAME, select NAME INDEX, hold LIST INDEX (its context menu), back, "
+            + "rotate landscape|portrait, browse URL, doubletap NAME, drag NAME DX DY, pinch NAME RATIO, deactivate, activate, tombstone, close, wait SECONDS, screen";
+
+        private readonly string _storage;
+        private ContextMenu _openMenu;
+
+        /// <summary>Starts the phone with the app's isolated storage in this folder.</summary>
+        public PhoneDevice(string storage)
+        {
+            _storage = Path.GetFullPath(storage);
+            Directory.CreateDirectory(_storage);
+            System.IO.IsolatedStorage.IsolatedStorageFile.Root = _storage;
+            Output = s => { };
+            ReadAnswer = () => "ok";
+        }
+
+        /// <summary>Where the phone prints what happens.</summary>
+        public Action<string> Output { get; set; }
+
+        /// <summary>The user's answer to a message box: "ok" or "cancel".</summary>
+        public Func<string> ReadAnswer { get; set; }
+
+        public event Action Ended;
+        public bool Running { get; private set; }
+
+        public PhoneApplicationFrame Frame { get { return PhoneApplicationFrame.Current; } }
+        public PhoneApplicationPage Page { get { return Frame != null ? Frame.Content as PhoneApplicationPage : null; } }
+
+        private static Dispatcher Ui { get { return Deployment.Current.Dispatcher; } }
+        private string TombstoneFile { get { return _storage + ".tombstone"; } }
+
+        public void Start(Assembly app)
+        {
+            Host.Reported += OnReported;
+            Host.Ended += OnEnded;
+            Host.AnswerMessageBox = Ask;
+            string startPage = ReadStartPage(app);
+            Ui.Invoke(() =>
+            {
+                Type appType = app.GetTypes().First(t => t.IsSubclassOf(typeof(Application)));
+                Activator.CreateInstance(appType);
+                PhoneApplicationService service = PhoneApplicationService.Current;
+                if (File.Exists(TombstoneFile))
+                {
+                    Tombstone saved;
+                    using (var reader = File.OpenText(TombstoneFile))
+                        saved = (Tombstone)new XmlSerializer(typeof(Tombstone)).Deserialize(reader);
+                    File.Delete(TombstoneFile);
+                    service.RestoreState(saved.State);
+                    service.RaiseActivated(false);
+                    Frame.RestoreJournal(saved.Journal);
+                }
+                else
+                {
+                    service.RaiseLaunching();
+                    Frame.Navigate(new Uri("/" + startPage, UriKind.Relative));
+                }
+            });
+            Running = true;
+            Settle();
+        }
+
+        private static string ReadStartPage(Assembly app)
+        {
+            using (Stream manifest = app.GetManifestResourceStream("Properties/WMAppManifest.xml"))
+            {
+                if (manifest == null)
+                    throw new InvalidOperationException("The app has no Properties/WMAppManifest.xml");
+                XElement task = XDocument.Load(manifest).Descendants().First(e => e.Name.LocalName == "DefaultTask");
+                return (string)task.Attribute("NavigationPage");
+            }
+        }
+
+        /// <summary>Runs one command and gives the screen after it (null when the app has ended).</summary>
+        public string Do(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string command = words[0].ToLowerInvariant();
+            string rest = line.Trim().Substring(words[0].Length).Trim();
+            try
+            {
+                if (command == "wait")
+                    Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
+                else if (command != "screen")
+                    Ui.Invoke(() => Run(command, words, rest));
+            }
+            catch (Exception e)
+            {
+                Output("error: " + (e.InnerException ?? e).Message);
+            }
+            if (!Running)
+                return null;
+            Settle();
+            return Screen();
+        }
+
+        private void Run(string command, string[] words, string rest)
+        {
+            PhoneApplicationService service = PhoneApplicationService.Current;
+            switch (command)
+            {
+                case "tap":
+                    Tap(Find(rest));
+                    break;
+                case "type":
+                    var box = (TextBox)FindElement(words[1]);
+                    box.Text = rest.Substring(words[1].Length).Trim();
+                    box.Focus();
+                    box.RaiseKey(Key.Enter);
+                    break;
+                case "check":
+                    ((ToggleButton)FindElement(rest)).PerformClick();
+                    break;
+                case "select":
+                    ((Selector)FindElement(words[1])).SelectedIndex = int.Parse(words[2]);
+                    break;
+                case "hold":
+                    Hold((ItemsControl)FindElement(words[1]), int.Parse(words[2]));
+                    break;
+                case "back":
+                    if (_openMenu != null)
+                        CloseMenu();
+                    else if (!Frame.PressBack())
+                        Close(service);
+                    break;
+                case "rotate":
+                    Frame.Rotate(rest.StartsWith("l") ? PageOrientation.LandscapeLeft : PageOrientation.PortraitUp);
+                    break;
+                case "browse":
+                    var browser = Elements(Page).OfType<WebBrowser>().FirstOrDefault(e => IsShown(e));
+                    if (browser == null)
+                        throw new InvalidOperationException("no web browser on this page");
+                    browser.Browse(new Uri(rest, UriKind.Absolute));
+                    break;
+                case "doubletap":
+                    Listener(rest).RaiseDoubleTap(new Point(100, 100));
+                    break;
+                case "drag":
+                    Listener(words[1]).RaiseDrag(new Point(100, 100), Number(words[2]), Number(words[3]));
+                    break;
+                case "pinch":
+                    Listener(words[1]).RaisePinch(new Point(100, 100), new Point(200, 200), Number(words[2]));
+                    break;
+                case "deactivate":
+                    service.RaiseDeactivated();
+                    break;
+                case "activate":
+                    service.RaiseActivated(true);
+                    break;
+                case "tombstone":
+                    service.RaiseDeactivated();
+                    var saved = new Tombstone { State = service.SaveState(), Journal = Frame.SaveJournal() };
+                    using (var writer = File.CreateText(TombstoneFile))
+                        new XmlSerializer(typeof(Tombstone)).Serialize(writer, saved);
+                    Stop("tombstoned");
+                    break;
+                case "close":
+                    Close(service);
+                    break;
+                default:
+                    throw new InvalidOperationException("unknown command. " + Help);
+            }
+        }
+
+        private static double Number(string text)
+        {
+            return double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private void Close(PhoneApplicationService service)
+        {
+            service.RaiseClosing();
+            Stop("closed");
+        }
+
+        private void Stop(string how)
+        {
+            Output("the app is " + how);
+            Running = false;
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            Host.Reported -= OnReported;
+            Host.Ended -= OnEnded;
+            if (Host.AnswerMessageBox == (Func<string, string, MessageBoxButton, MessageBoxResult>)Ask)
+                Host.AnswerMessageBox = null;
+        }
+
+        private void OnReported(string what)
+        {
+            Output("> " + what);
+        }
+
+        private void OnEnded(Exception e)
+        {
+            Output("the app ended: " + e);
+            Running = false;
+            Dispose();
+            if (Ended != null)
+                Ended();
+        }
+
+        private MessageBoxResult Ask(string text, string caption, MessageBoxButton button)
+        {
+            Output(string.Format("> message box: {0} | {1} [{2}]", caption, text, button == MessageBoxButton.OKCancel ? "ok/cancel" : "ok"));
+            string answer = (ReadAnswer() ?? "ok").Trim().ToLowerInvariant();
+            return button == MessageBoxButton.OKCancel && answer.StartsWith("c") ? MessageBoxResult.Cancel : MessageBoxResult.OK;
+        }
+
+        /// <summary>Waits until the UI thread has had nothing to do for a moment.</summary>
+        public void Settle()
+        {
+            int quiet = 0;
+            DateTime deadline = DateTime.Now.AddSeconds(10);
+            while (quiet < 5 && DateTime.Now < deadline)
+            {
+                Thread.Sleep(20);
+                quiet = Ui.IsIdle ? quiet + 1 : 0;
+            }
+        }
+
+        /// <summary>Waits (up to a time) until a condition read on the UI thread holds.</summary>
+        public bool WaitFor(Func<bool> condition, double seconds = 10)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(seconds);
+            do
+            {
+                bool met = false;
+                Ui.Invoke(() => met = condition());
+                if (met)
+                {
+                    Settle();
+                    return true;
+                }
+                Thread.Sleep(50);
+            }
+            while (DateTime.Now < deadline);
+            return false;
+        }
+
+        /// <summary>Runs code on the UI thread.</summary>
+        public T Read<T>(Func<T> read)
+        {
+            T value = default(T);
+            Ui.Invoke(() => value = read());
+            return value;
+        }
+
+        // ---- finding things on the screen
+
+        private static IEnumerable<DependencyObject> Elements(DependencyObject root)
+        {
+            if (root == null)
+                yield break;
+            yield return root;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(root); i++)
+                foreach (DependencyObject d in Elements(VisualTreeHelper.GetChild(root, i)))
+                    yield return d;
+        }
+
+        private IEnumerable<DependencyObject> ScreenElements()
+        {
+            return Popup.Open.Where(p => p.Child != null).SelectMany(p => Elements(p.Child)).Concat(Elements(Page));
+        }
+
+        private static bool IsShown(DependencyObject d)
+        {
+            for (var e = d as UIElement; e != null; e = VisualTreeHelper.GetParent(e) as UIElement)
+                if (e.Visibility == Visibility.Collapsed || e.Opacity == 0)
+                    return false;
+            return true;
+        }
+
+        private UIElement FindElement(string name)
+        {
+            var found = ScreenElements().OfType<FrameworkElement>().Where(e => e.Name == name).ToList();
+            var element = found.FirstOrDefault(IsShown) ?? found.FirstOrDefault();
+            if (element == null)
+                throw new InvalidOperationException("nothing named " + name + " on this page");
+            return element;
+        }
+
+        /// <summary>By name, else by the text it shows: open context menu items, app-bar buttons and menu items, then the page.</summary>
+        private object Find(string nameOrText)
+        {
+            if (_openMenu != null)
+            {
+                var item = _openMenu.Items.OfType<MenuItem>().FirstOrDefault(m => Convert.ToString(m.Header) == nameOrText || m.Name == nameOrText);
+                if (item != null)
+                    return item;
+            }
+            IApplicationBar bar = Page != null ? Page.ApplicationBar : null;
+            if (bar != null && bar.IsVisible)
+            {
+                var button = bar.Buttons.Cast<IApplicationBarMenuItem>().Concat(bar.IsMenuEnabled ? bar.MenuItems.Cast<IApplicationBarMenuItem>() : Enumerable.Empty<IApplicationBarMenuItem>())
+                    .FirstOrDefault(b => b.Text == nameOrText);
+                if (button != null)
+                    return button;
+            }
+            var shown = ScreenElements().OfType<FrameworkElement>().Where(IsShown).ToList();
+            return (object)shown.FirstOrDefault(e => e.Name == nameOrText)
+                ?? shown.FirstOrDefault(e => Own(e) == nameOrText)
+                ?? FindElement(nameOrText);
+        }
+
+        private void Tap(object target)
+        {
+            if (target is ApplicationBarMenuItem)
+                ((ApplicationBarMenuItem)target).PerformClick();
+            else if (target is MenuItem)
+            {
+                CloseMenu();
+                ((MenuItem)target).PerformClick();
+            }
+            else
+            {
+                var element = (UIElement)target;
+                ButtonBase button = element as ButtonBase;
+                for (var up = element; button == null && up != null; up = VisualTreeHelper.GetParent(up) as UIElement)
+                    button = up as ButtonBase;
+                if (button == null)
+                    button = Elements(element).OfType<ButtonBase>().FirstOrDefault();
+                if (button != null)
+                    button.PerformClick();
+                else
+                    element.RaiseTap();
+            }
+        }
+
+        private void Hold(ItemsControl list, int index)
+        {
+            UIElement container = list.Containers[index];
+            _openMenu = Elements(container).Select(ContextMenuService.GetContextMenu).FirstOrDefault(m => m != null);
+            if (_openMenu == null)
+                throw new InvalidOperationException("this item has no context menu");
+            _openMenu.IsOpen = true;
+        }
+
+        private void CloseMenu()
+        {
+            if (_openMenu != null)
+                _openMenu.IsOpen = false;
+            _openMenu = null;
+        }
+
+        private GestureListener Listener(string name)
+        {
+            var listener = Elements(FindElement(name)).Select(GestureService.FindGestureListener).FirstOrDefault(l => l != null);
+            if (listener == null)
+                throw new InvalidOperationException(name + " takes no gestures");
+            return listener;
+        }
+
+        // ---- the screen as text
+
+        /// <summary>The current page's visible elements with their names, texts and list items.</summary>
+        public string Screen()
+        {
+            return Read(() =>
+            {
+                var screen = new StringBuilder();
+                screen.AppendLine("== " + (Frame != null ? Convert.ToString(Frame.CurrentSource) : "(no page)") + " ==");
+                foreach (Popup popup in Popup.Open)
+                    Print(popup.Child, 0, screen);
+                Print(Page, 0, screen);
+                IApplicationBar bar = Page != null ? Page.ApplicationBar : null;
+                if (bar != null && bar.IsVisible)
+                {
+                    screen.Append("app bar:");
+                    foreach (IApplicationBarMenuItem b in bar.Buttons)
+                        screen.Append(b.IsEnabled ? " (" + b.Text + ")" : " (" + b.Text + ", disabled)");
+                    if (bar.IsMenuEnabled && bar.MenuItems.Count > 0)
+                        screen.Append(" | menu: " + string.Join(", ", bar.MenuItems.Cast<IApplicationBarMenuItem>().Select(m => m.Text)));
+                    screen.AppendLine();
+                }
+                if (_openMenu != null)
+                    screen.AppendLine("context menu: " + string.Join(", ", _openMenu.Items.OfType<MenuItem>().Select(m => m.Header)));
+                return screen.ToString().TrimEnd();
+            });
+        }
+
+        private void Print(DependencyObject d, int depth, StringBuilder screen)
+        {
+            var element = d as UIElement;
+            if (element == null || element.Visibility == Visibility.Collapsed || element.Opacity == 0)
+                return;
+            var fe = element as FrameworkElement;
+            string own = Own(element);
+            bool named = fe != null && !string.IsNullOrEmpty(fe.Name) && !fe.Name.StartsWith("LayoutRoot");
+            if (named || !string.IsNullOrEmpty(own))
+            {
+                string disabled = element is Control && !((Control)element).IsEnabled ? " (disabled)" : string.Empty;
+                screen.AppendLine(new string(' ', depth * 2) + (named ? fe.Name + ": " : string.Empty) + element.GetType().Name + (string.IsNullOrEmpty(own) ? string.Empty : " " + own) + disabled);
+                depth++;
+            }
+            var list = element as ItemsControl;
+            if (list != null && !(list.Items.Count > 0 && list.Items[0] is UIElement))
+            {
+                for (int i = 0; i < list.Containers.Count; i++)
+                    screen.AppendLine(new string(' ', depth * 2) + i + ": " + TextOf(list.Containers[i]));
+                return;
+            }
+            if (element is ButtonBase && !(element is ToggleButton) || element is ListPicker)
+                return;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+                Print(VisualTreeHelper.GetChild(element, i), depth, screen);
+        }
+
+        /// <summary>What an element itself shows: its text, content, header, state or source.</summary>
+        private static string Own(DependencyObject d)
+        {
+            if (d is TextBlock) return ((TextBlock)d).Text;
+            if (d is TextBox) return "[" + ((TextBox)d).Text + "]";
+            if (d is ToggleButton) return (((ToggleButton)d).IsChecked == true ? "[x] " : "[ ] ") + ((ToggleButton)d).Content;
+            if (d is ButtonBase) return "(" + (((ButtonBase)d).Content as string ?? TextOf((ButtonBase)d)) + ")";
+            if (d is PanoramaItem) return Convert.ToString(((PanoramaItem)d).Header);
+            if (d is PivotItem) return Convert.ToString(((PivotItem)d).Header);
+            if (d is Panorama) return Convert.ToString(((Panorama)d).Title);
+            if (d is ListPicker) return ((ListPicker)d).Header + ": " + (((ListPicker)d).SelectedIndex >= 0 ? TextOf(((ListPicker)d).Containers[((ListPicker)d).SelectedIndex]) : string.Empty);
+            if (d is ProgressBar && ((ProgressBar)d).IsIndeterminate) return "loading...";
+            if (d is MediaElement) return "media " + ((MediaElement)d).Source + " " + ((MediaElement)d).CurrentState;
+            if (d is WebBrowser) return "browser " + ((WebBrowser)d).Source;
+            if (d is Image && ((Image)d).Source is System.Windows.Media.Imaging.BitmapImage) return "image " + ((System.Windows.Media.Imaging.BitmapImage)((Image)d).Source).UriSource;
+            return null;
+        }
+
+        private static string TextOf(UIElement element)
+        {
+            return string.Join(" | ", Elements(element).Where(IsShownWithin(element)).OfType<TextBlock>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)));
+        }
+
+        private static Func<DependencyObject, bool> IsShownWithin(UIElement root)
+        {
+            return d =>
+            {
+                for (var e = d as UIElement; e != null && e != root; e = VisualTreeHelper.GetParent(e) as UIElement)
+                    if (e.Visibility == Visibility.Collapsed || e.Opacity == 0)
+                        return false;
+                return true;
+            };
+        }
+
+        public class Tombstone
+        {
+            public List<SavedValue> State;
+            public string Journal;
+        }
+    }
+}
