@@ -100,6 +100,8 @@ namespace System.Windows.Media
     {
     }
 
+    public enum MediaElementState { Closed, Opening, Buffering, Playing, Paused, Stopped, Individualizing, AcquiringLicense }
+
     public enum Stretch { None, Fill, Uniform, UniformToFill }
     public enum AlignmentX { Left, Center, Right }
     public enum AlignmentY { Top, Center, Bottom }
