@@ -57,6 +57,103 @@ namespace AllaRio.PhoneControls.PollService {
                 this.createdOnField = value;
             }
         }
+
+        private string iField;
+
+        private string dField;
+
+        private SimplePollItem[] itemsField;
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string i {
+            get {
+                return this.iField;
+            }
+            set {
+                this.iField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string d {
+            get {
+                return this.dField;
+            }
+            set {
+                this.dField = value;
+            }
+        }
+
+        /// <remarks/>
+        public SimplePollItem[] Items {
+            get {
+                return this.itemsField;
+            }
+            set {
+                this.itemsField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.33440")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://poll.example/")]
+    public partial class SimplePollItem {
+        
+        private int iField;
+
+        private string nField;
+
+        private string dField;
+
+        private int cField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int i {
+            get {
+                return this.iField;
+            }
+            set {
+                this.iField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string n {
+            get {
+                return this.nField;
+            }
+            set {
+                this.nField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string d {
+            get {
+                return this.dField;
+            }
+            set {
+                this.dField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public int c {
+            get {
+                return this.cField;
+            }
+            set {
+                this.cField = value;
+            }
+        }
     }
     
     /// <remarks/>
@@ -65,6 +162,7 @@ namespace AllaRio.PhoneControls.PollService {
     public interface PollServiceSoap {
         
         /// <remarks/>
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/GetPoll", ReplyAction="*")]
         System.IAsyncResult BeginGetPoll(string id, System.AsyncCallback callback, object asyncState);
         
@@ -72,6 +170,7 @@ namespace AllaRio.PhoneControls.PollService {
         SimplePoll EndGetPoll(System.IAsyncResult result);
         
         /// <remarks/>
+        [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://poll.example/AddPollVote", ReplyAction="*")]
         System.IAsyncResult BeginAddPollVote(SimplePoll poll, System.AsyncCallback callback, object asyncState);
         
@@ -160,22 +259,27 @@ namespace AllaRio.PhoneControls.PollService {
         static partial void ConfigureEndpoint(System.ServiceModel.Description.ServiceEndpoint serviceEndpoint, System.ServiceModel.Description.ClientCredentials clientCredentials);
         
         /// <remarks/>
-        public PollServiceSoapClient() {
+        public PollServiceSoapClient() : 
+                base(PollServiceSoapClient.GetDefaultBinding(), PollServiceSoapClient.GetDefaultEndpointAddress()) {
+            ConfigureEndpoint(this.Endpoint, this.ClientCredentials);
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
+                base(PollServiceSoapClient.GetDefaultBinding(), PollServiceSoapClient.GetDefaultEndpointAddress()) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(PollServiceSoapClient.GetDefaultBinding(), new System.ServiceModel.EndpointAddress(remoteAddress)) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
         public PollServiceSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
+                base(PollServiceSoapClient.GetDefaultBinding(), remoteAddress) {
+            this.Endpoint.Name = endpointConfigurationName;
         }
         
         /// <remarks/>
@@ -386,6 +490,17 @@ namespace AllaRio.PhoneControls.PollService {
         
         protected override PollServiceSoap CreateChannel() {
             return new PollServiceSoapClientChannel(this);
+        }
+        
+        private static System.ServiceModel.Channels.Binding GetDefaultBinding() {
+            System.ServiceModel.BasicHttpBinding result = new System.ServiceModel.BasicHttpBinding();
+            result.MaxBufferSize = int.MaxValue;
+            result.MaxReceivedMessageSize = int.MaxValue;
+            return result;
+        }
+        
+        private static System.ServiceModel.EndpointAddress GetDefaultEndpointAddress() {
+            return new System.ServiceModel.EndpointAddress("http://www.service-host.example/app/pollservice.asmx");
         }
         
         private class PollServiceSoapClientChannel : ChannelBase<PollServiceSoap>, PollServiceSoap {
