@@ -74,6 +74,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [ContentProperty("Content")]
     public class UserControl : Control
     {
         private UIElement _content;
