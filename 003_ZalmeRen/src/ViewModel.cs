@@ -731,9 +731,10 @@ namespace ZalmeRen
                 // Log the new operation to the service.
                 UsageInformation.c = (string.IsNullOrEmpty(category)) ? null : category;
                 UsageInformation.d = detail;
-                // The request is only started here and the fields are cleared right after; whether
-                // the sent message holds the values depends on when the proxy serializes.
-                this.OnionService.LogOperationExAsync(UsageInformation);
+                // The request is only started here and the fields are cleared right after, so it
+                // takes its own copy: the proxy may serialize it after the clearing.
+                var info = UsageInformation;
+                this.OnionService.LogOperationExAsync(new UsageInfo { u = info.u, s = info.s, i = info.i, v = info.v, a = info.a, c = info.c, d = info.d });
             }
             catch (Exception)
             {

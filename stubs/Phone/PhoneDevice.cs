@@ -168,12 +168,15 @@ namespace PhoneStandIn
                     Listener(words[1]).RaisePinch(new Point(100, 100), new Point(200, 200), Number(words[2]));
                     break;
                 case "deactivate":
+                    Frame.Deactivate();
                     service.RaiseDeactivated();
                     break;
                 case "activate":
                     service.RaiseActivated(true);
+                    Frame.Reactivate();
                     break;
                 case "tombstone":
+                    Frame.Deactivate();
                     service.RaiseDeactivated();
                     var saved = new Tombstone { State = service.SaveState(), Journal = Frame.SaveJournal() };
                     using (var writer = File.CreateText(TombstoneFile))

@@ -260,6 +260,20 @@ namespace Microsoft.Phone.Controls
             return true;
         }
 
+        /// <summary>The app leaves the screen (used by the phone program): the page is navigated from, to outside the app.</summary>
+        public void Deactivate()
+        {
+            if (_current != null && _current.Page != null)
+                _current.Page.NavigatedFrom(new NavigationEventArgs(null, new Uri("app://external/"), NavigationMode.New));
+        }
+
+        /// <summary>The app comes back to the screen with its instance kept (used by the phone program).</summary>
+        public void Reactivate()
+        {
+            if (_current != null && _current.Page != null)
+                _current.Page.NavigatedTo(new NavigationEventArgs(_current.Page, _current.Source, NavigationMode.Back));
+        }
+
         /// <summary>Turns the phone (used by the phone program).</summary>
         public void Rotate(PageOrientation orientation)
         {
