@@ -11,6 +11,7 @@ namespace System.Windows.Threading
         private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private readonly Thread _thread;
         private int _busy;
+        internal int _operations;
 
         internal Dispatcher()
         {
@@ -57,10 +58,11 @@ namespace System.Windows.Threading
                 throw new System.Reflection.TargetInvocationException(error);
         }
 
-        /// <summary>True while nothing is queued or running on the UI thread.</summary>
+        /// <summary>True while nothing is queued or running on the UI thread and no asynchronous operation
+        /// started from it (a BackgroundWorker, a WCF call) is still to complete.</summary>
         public bool IsIdle
         {
-            get { return _queue.Count == 0 && _busy == 0; }
+            get { return _queue.Count == 0 && _busy == 0 && _operations == 0; }
         }
 
         private void Run()
@@ -110,6 +112,16 @@ namespace System.Windows.Threading
         public override void Send(SendOrPostCallback d, object state)
         {
             _dispatcher.Invoke(() => d(state));
+        }
+
+        public override void OperationStarted()
+        {
+            Interlocked.Increment(ref _dispatcher._operations);
+        }
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref _dispatcher._operations);
         }
 
         public override SynchronizationContext CreateCopy()
