@@ -55,6 +55,12 @@ namespace PhoneStandIn
         private static Dispatcher Ui { get { return Deployment.Current.Dispatcher; } }
         private string TombstoneFile { get { return _storage + ".tombstone"; } }
 
+        /// <summary>Starts the app from its assembly file, in a load context of its own as a new process would: its statics start afresh.</summary>
+        public void Start(string appPath)
+        {
+            Start(new AppLoadContext(Path.GetFullPath(appPath)).LoadFromAssemblyPath(Path.GetFullPath(appPath)));
+        }
+
         public void Start(Assembly app)
         {
             Host.Reported += OnReported;
@@ -469,6 +475,20 @@ namespace PhoneStandIn
                         return false;
                 return true;
             };
+        }
+
+        /// <summary>Loads the app and the libraries beside it; the phone platform stand-in is shared.</summary>
+        private class AppLoadContext : System.Runtime.Loader.AssemblyLoadContext
+        {
+            private readonly string _folder;
+
+            public AppLoadContext(string appPath) { _folder = Path.GetDirectoryName(appPath); }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                string path = Path.Combine(_folder, name.Name + ".dll");
+                return name.Name != "WindowsPhone" && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
         }
 
         public class Tombstone

@@ -29,7 +29,7 @@ namespace PhoneStandIn
             };
             phone.Ended += () => Environment.Exit(1);
             Console.WriteLine("storage: " + Path.GetFullPath(storage));
-            phone.Start(Assembly.LoadFrom(Path.GetFullPath(args[0])));
+            phone.Start(args[0]);
             Console.WriteLine(phone.Screen());
             Console.WriteLine(PhoneDevice.Help);
             string line;

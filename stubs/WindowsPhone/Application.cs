@@ -22,6 +22,8 @@ namespace System.Windows
         public Application()
         {
             _current = this;
+            Markup.XamlReader.ForgetTypes();
+            System.Windows.Controls.Primitives.Popup.Open.Clear();
             ApplicationLifetimeObjects = new List<object>();
             Host = new SilverlightHost();
             // The phone's theme resources that the code reads.
@@ -88,10 +90,10 @@ namespace System.Windows
             {
                 string name = path.Substring(0, marker);
                 path = path.Substring(marker + ";component/".Length);
-                assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
+                assembly = AppAssemblies().FirstOrDefault(a => a.GetName().Name == name);
                 if (assembly == null)
                 {
-                    try { assembly = Assembly.Load(name); }
+                    try { assembly = AppLoadContext.LoadFromAssemblyName(new AssemblyName(name)); }
                     catch (Exception) { return null; }
                 }
             }
@@ -101,6 +103,28 @@ namespace System.Windows
                 return null;
             Stream stream = assembly.GetManifestResourceStream(path);
             return stream == null ? null : new StreamResourceInfo(stream, null);
+        }
+
+        /// <summary>The load context the app runs in: the phone program may load each start of the app anew.</summary>
+        internal static System.Runtime.Loader.AssemblyLoadContext AppLoadContext
+        {
+            get
+            {
+                return (_current != null ? System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(_current.GetType().Assembly) : null)
+                    ?? System.Runtime.Loader.AssemblyLoadContext.Default;
+            }
+        }
+
+        /// <summary>The assemblies the app sees: its own load context's, then the shared ones.</summary>
+        internal static IEnumerable<Assembly> AppAssemblies()
+        {
+            return AppLoadContext.Assemblies.Concat(System.Runtime.Loader.AssemblyLoadContext.Default.Assemblies);
+        }
+
+        /// <summary>A saved type name read back in the app's load context.</summary>
+        internal static Type GetAppType(string assemblyQualifiedName)
+        {
+            return Type.GetType(assemblyQualifiedName, name => AppLoadContext.LoadFromAssemblyName(name), null);
         }
 
         /// <summary>The app assembly's XAML paths and the classes they define, for navigation.</summary>
@@ -115,7 +139,7 @@ namespace System.Windows
                 className = (string)XDocument.Load(info.Stream).Root.Attribute(XName.Get("Class", Markup.XamlReader.X));
             if (className == null)
                 return null;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly a in AppAssemblies())
             {
                 Type t = a.GetType(className);
                 if (t != null)

@@ -347,7 +347,7 @@ namespace Microsoft.Phone.Controls
             var state = new Dictionary<string, object>();
             foreach (SavedValue value in values ?? new List<SavedValue>())
             {
-                Type type = System.Type.GetType(value.Type);
+                Type type = System.Windows.Application.GetAppType(value.Type);
                 if (type != null)
                     state[value.Key] = new XmlSerializer(type).Deserialize(new StringReader(value.Xml));
             }

@@ -139,7 +139,7 @@ namespace System.IO.IsolatedStorage
                     while (reader.IsStartElement("Setting"))
                     {
                         string key = reader.GetAttribute("Key");
-                        Type type = Type.GetType(reader.GetAttribute("Type"));
+                        Type type = System.Windows.Application.GetAppType(reader.GetAttribute("Type"));
                         reader.ReadStartElement("Setting");
                         _values[key] = new DataContractSerializer(type).ReadObject(reader);
                         reader.ReadEndElement();
