@@ -109,15 +109,18 @@ namespace System.IO.IsolatedStorage
         private const string FileName = "__ApplicationSettings";
         private static IsolatedStorageSettings _settings;
         private static string _settingsRoot;
+        private static object _settingsApp;
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         public static IsolatedStorageSettings ApplicationSettings
         {
             get
             {
-                if (_settings == null || _settingsRoot != IsolatedStorageFile.Root)
+                // Read anew for each start of an app, as a new process would.
+                if (_settings == null || _settingsRoot != IsolatedStorageFile.Root || _settingsApp != System.Windows.Application.Current)
                 {
                     _settingsRoot = IsolatedStorageFile.Root;
+                    _settingsApp = System.Windows.Application.Current;
                     _settings = new IsolatedStorageSettings();
                     _settings.Load();
                 }
