@@ -278,6 +278,7 @@ namespace ZalmeRen
                 // response does not ask for it, but the response is still cleared below.
                 if (_askForErrorFeedbackThisSession == true && App.ViewModel.LastOperationResponse.PromptUser == true)
                 {
+                    _askForErrorFeedbackThisSession = false;
                     var mbresult = MessageBox.Show(
                         App.ViewModel.LastOperationResponse.MessageToUser,
                         "please pardon the interruption",
