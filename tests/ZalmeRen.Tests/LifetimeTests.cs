@@ -14,24 +14,29 @@ namespace ZalmeRen.Tests
         public void A_tombstoned_app_resumes_on_its_article_with_its_background_loads_and_main_page_panel()
         {
             string storage = AppRun.NewStorage();
-            string cache = Path.Combine(storage, "ArticleCache");
+            string viewModel = Path.Combine(storage, "ViewModel.xml");
+            const string areaManImage = "<ImageUrl>http://media.newssite.example/images/articles/article-area-man-crossword.jpg</ImageUrl>";
             using (var app = new AppRun(storage))
             {
                 app.WaitForScreen("Local Team Loses With Dignity");
+                AppScreen.Until(() => File.Exists(Path.Combine(storage, "ArticleCache", "httpwwwzalmerenexamplearticlesareamancrosswordhtml")), "the article cache");
                 app.Do("select _panorama 3");
                 app.Do("select _lstSportsNews 0");
                 app.Do("tombstone");
             }
-            string viewModel = Path.Combine(storage, "ViewModel.xml");
-            // As if tombstoned while the background loads were still fetching the articles.
+            // As if tombstoned while the background loads were still filling in the articles.
             string saved = Regex.Replace(File.ReadAllText(viewModel), "<BodyParts>.*?</BodyParts>|<ImageUrl>[^<]*</ImageUrl>", "", RegexOptions.Singleline);
             File.WriteAllText(viewModel, saved.Replace("<BackgroundThreadPoolWorking>false<", "<BackgroundThreadPoolWorking>true<"));
-            Directory.Delete(cache, true);
             using (var app = new AppRun(storage))
             {
                 app.WaitForScreen("== /NewsItemPage.xaml ==");
                 app.WaitForScreen("Local Team Loses With Dignity");
-                AppScreen.Until(() => File.Exists(Path.Combine(cache, "httpwwwzalmerenexamplearticlesareamancrosswordhtml")), "the resumed background load");
+                AppScreen.Until(() =>
+                {
+                    app.Do("deactivate");
+                    app.Do("activate");
+                    return File.ReadAllText(viewModel).Contains(areaManImage);
+                }, "the resumed background load");
                 app.Do("back");
                 AppScreen.Until(() => app.Read<string, Panorama>("_panorama", p => ((FrameworkElement)p.DefaultItem).Name) == "_piSports", "the sports panel");
             }
