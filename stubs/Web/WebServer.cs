@@ -2,6 +2,8 @@
 // through the proxy setting (http_proxy=http://127.0.0.1:PORT), so it routes each request by its
 // host. It serves the redirect page www.redirect.example/r.aspx, the news site's pages as files
 // under a folder per host in the data folder, and the SOAP services (*.asmx, see SoapServices).
+// A latency.txt in the data folder makes each page of the site answer that many milliseconds late,
+// as over a slow network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,6 +133,9 @@ namespace Stubs.Web
             if (url.Host == "www.redirect.example" && url.AbsolutePath == "/r.aspx")
                 return Redirect(url);
 
+            string latency = Path.Combine(DataFolder, "latency.txt");
+            if (File.Exists(latency))
+                System.Threading.Thread.Sleep(int.Parse(File.ReadAllText(latency).Trim()));
             string file = Path.Combine(DataFolder, url.Host, Uri.UnescapeDataString(url.AbsolutePath).TrimStart('/'));
             if (method != "GET" || !File.Exists(file))
                 return Response.Text(404, "Not Found", "text/plain", "not found: " + url);
