@@ -1,0 +1,31 @@
+using Xunit;
+
+namespace ZalmeRen.Tests
+{
+    /// <summary>Job 20: FacebookPostPage, shown by NewsItemPage's share.</summary>
+    public class FacebookTests
+    {
+        [Fact]
+        public void Login_then_share_posts_and_reports_success_back_to_the_article()
+        {
+            using (var app = new AppRun())
+            {
+                app.WaitForScreen("Area Man");
+                app.Do("select _lstTodaysNews 0");
+                app.WaitForScreen("Dale Pruitt");
+                Assert.Contains("browser https://www.facebook.com/dialog/oauth?", app.Do("tap facebook"));
+                string post = app.Do("browse https://www.facebook.com/connect/login_success.html#access_token=tC-token&expires_in=0");
+                Assert.Contains("_txtStatus: TextBox [Check out what I found with zalmeRen app", post);
+                Assert.Contains("app bar: (share) (cancel)", post);
+                int logged = Net.Log.Length;
+                app.Do("type _txtStatus my own words");
+                app.Do("tap share");
+                app.WaitForScreen("== /NewsItemPage.xaml ==");
+                Assert.Contains("> facebook post: me/feed | name=Area Man Finishes Entire Crossword | message=my own words | link=http://www.zalmeren.example/articles/area-man-crossword.html", app.Printed);
+                app.Phone.WaitFor(() => Net.Log.Substring(logged).Contains("c=soc-fb-post"));
+                Assert.Contains("d=Area Man Finishes Entire Crossword c=soc-fb-post", Net.Log.Substring(logged));
+                Assert.Contains("t=Area Man Finishes Entire Crossword", Net.Log.Substring(logged));
+            }
+        }
+    }
+}
