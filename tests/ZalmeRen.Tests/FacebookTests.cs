@@ -27,5 +27,28 @@ namespace ZalmeRen.Tests
                 Assert.Contains("t=Area Man Finishes Entire Crossword", Net.Log.Substring(logged));
             }
         }
+
+        [Fact]
+        public void A_post_refused_for_a_stale_token_logs_in_again_and_resends_itself()
+        {
+            using (var app = new AppRun())
+            {
+                app.WaitForScreen("Area Man");
+                app.Do("select _lstTodaysNews 1");
+                app.WaitForScreen("app bar:");
+                dynamic task = AppTypes.New(app, "AllaRio.PhoneControls.FacebookPostPage+Task");
+                task.FacebookUserAccessToken = "stale";
+                task.PostTitle = "tC stale token";
+                task.PostStatus = "naps";
+                task.PostDescription = "say \"zzz\"";
+                Assert.Contains("app bar: (share) (cancel)", AppTypes.Show(app, task));
+                Assert.Contains("browser https://www.facebook.com/dialog/oauth?", app.Do("tap share"));
+                Assert.DoesNotContain("> facebook post:", app.Printed);
+                app.Do("browse https://www.facebook.com/connect/login_success.html#access_token=tC-fresh");
+                app.WaitForScreen("== /NewsItemPage.xaml ==");
+                Assert.Contains("> facebook post: me/feed | name=tC stale token | message=naps | link= | picture= | description=say 'zzz'", app.Printed);
+                Assert.True(app.Phone.WaitFor(() => Net.Log.Contains("d=tC stale token c=soc-fb-post")));
+            }
+        }
     }
 }
