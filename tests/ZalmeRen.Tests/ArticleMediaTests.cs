@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using System.Windows.Media;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -25,7 +26,7 @@ namespace ZalmeRen.Tests
                 Assert.DoesNotContain("_cmdCloseAd", closed);
                 Assert.Contains("_pageTitle", app.Do("rotate portrait"));
                 foreach (string logged in new[] { "c=ni-watch}", "c=ni-watch-fscr}", "c=ni-watch-land}", "c=ni-watch-ad-close}", "c=ni-watch-port}" })
-                    AppScreen.Until(() => app.Logged(logged).Length == 1, logged);
+                    Until(() => app.Logged(logged).Length == 1);
             }
         }
 
@@ -50,7 +51,7 @@ namespace ZalmeRen.Tests
                 app.Do("select _lstTodaysNews 0");
                 app.Do("tap _cmdViewArticle");
                 app.WaitForPrinted("> web browser: http://mobile.zalmeren.example/articles/area-man-crossword.html");
-                AppScreen.Until(() => app.Logged("d=Area Man Finishes Entire Crossword c=ni-text-fscr}").Length == 1, "the log");
+                Until(() => app.Logged("d=Area Man Finishes Entire Crossword c=ni-text-fscr}").Length == 1);
             }
         }
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -15,15 +16,15 @@ namespace ZalmeRen.Tests
                 app.WaitForScreen("Area Man Finishes Entire Crossword");
                 app.Do("select _lstTodaysNews 0");
                 Assert.Contains("(favorite, disabled)", app.Do("tap favorite"));
-                AppScreen.Until(() => app.Logged("c=fav-add}").Length == 1 && app.Logged("pt=Favorite").Length == 1, "the favourite's log");
+                Until(() => app.Logged("c=fav-add}").Length == 1 && app.Logged("pt=Favorite").Length == 1);
             }
             using (var app = new AppRun(storage))
             {
-                AppScreen.Until(() => (app.Items("_lstFavorites") ?? new string[0]).SequenceEqual(new[] { "Area Man Finishes Entire Crossword" }), "the favourite");
+                Until(() => app.Titles("_lstFavorites").SequenceEqual(new[] { "Area Man Finishes Entire Crossword" }));
                 Assert.Contains("context menu: remove from favorites", app.Do("hold _lstFavorites 0"));
                 app.Do("tap remove from favorites");
-                Assert.Empty(app.Items("_lstFavorites"));
-                AppScreen.Until(() => app.Logged("d=Area Man Finishes Entire Crossword c=fav-del}").Length == 1, "the removal's log");
+                Assert.Empty(app.Titles("_lstFavorites"));
+                Until(() => app.Logged("d=Area Man Finishes Entire Crossword c=fav-del}").Length == 1);
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Windows;
 using AllaRio.Util;
 using Microsoft.Phone.Controls;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -19,7 +20,7 @@ namespace ZalmeRen.Tests
             using (var app = new AppRun(storage))
             {
                 app.WaitForScreen("Local Team Loses With Dignity");
-                AppScreen.Until(() => File.Exists(Path.Combine(storage, "ArticleCache", "httpwwwzalmerenexamplearticlesareamancrosswordhtml")), "the article cache");
+                Until(() => File.Exists(Path.Combine(storage, "ArticleCache", "httpwwwzalmerenexamplearticlesareamancrosswordhtml")));
                 app.Do("select _panorama 3");
                 app.Do("select _lstSportsNews 0");
                 app.Do("tombstone");
@@ -31,14 +32,14 @@ namespace ZalmeRen.Tests
             {
                 app.WaitForScreen("== /NewsItemPage.xaml ==");
                 app.WaitForScreen("Local Team Loses With Dignity");
-                AppScreen.Until(() =>
+                Until(() =>
                 {
                     app.Do("deactivate");
                     app.Do("activate");
                     return File.ReadAllText(viewModel).Contains(areaManImage);
-                }, "the resumed background load");
+                });
                 app.Do("back");
-                AppScreen.Until(() => app.Read<string, Panorama>("_panorama", p => ((FrameworkElement)p.DefaultItem).Name) == "_piSports", "the sports panel");
+                Until(() => app.Read<string, Panorama>("_panorama", p => ((FrameworkElement)p.DefaultItem).Name) == "_piSports");
             }
         }
 

@@ -1,4 +1,5 @@
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -27,7 +28,7 @@ namespace ZalmeRen.Tests
                 app.WaitForPrinted("> marketplace review: this app");
                 Assert.Contains("== /SettingsPivotPage.xaml ==", app.Do("tap settings"));
                 foreach (string logged in new[] { "c=more-contact}", "c=more-updt}", "c=more-onion}", "d=MainPage.Review_Click c=mktp-rev}" })
-                    AppScreen.Until(() => app.Logged(logged).Length == 1, logged);
+                    Until(() => app.Logged(logged).Length == 1);
             }
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Text.RegularExpressions;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -74,7 +75,7 @@ namespace ZalmeRen.Tests
                     app.Answers.Enqueue("ok");
                     app.Do("tap _cmdRefresh");
                     app.WaitForPrinted("> email: feedback@appmaker.example | app feedback | Thanks for helping us out. Can you let us know:\n\nWhat were you doing when it happened?");
-                    AppScreen.Until(() => app.Logged("d=sample-feedback c=op-resp-start}").Length == 1, "the feedback's log");
+                    Until(() => app.Logged("d=sample-feedback c=op-resp-start}").Length == 1);
                     app.Do("tap _cmdRefresh");
                 }
                 finally

@@ -4,6 +4,7 @@ using System.IO.IsolatedStorage;
 using System.Windows;
 using Microsoft.Phone.Controls;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -17,7 +18,7 @@ namespace ZalmeRen.Tests
             string cache = Path.Combine(storage, "ArticleCache");
             using (var app = new AppRun(storage))
             {
-                AppScreen.Until(() => Directory.Exists(cache) && Directory.GetFiles(cache).Length > 0, "the article cache");
+                Until(() => Directory.Exists(cache) && Directory.GetFiles(cache).Length > 0);
                 Assert.DoesNotContain("space used: 0.00 kb", app.Do("tap settings"));
                 Assert.DoesNotContain("_cmbLiveTileHeadlineMode", app.Do("select _cmbLiveTileNewsItemGroup 5"));
                 app.WaitForPrinted("tile schedule: Interval EveryHour http://www.redirect.example/r.aspx?rId=00037&rV0=NoLiveTileGroup&rV1=Random&");
@@ -42,17 +43,16 @@ namespace ZalmeRen.Tests
             using (var app = new AppRun())
             {
                 app.WaitForScreen("Local Team Loses With Dignity");
-                app.Do("type _txtSearch crap");
-                AppScreen.Until(() => app.Items("_lstSearchResults")?.Length == 1, "the search");
-                Assert.Equal("C@#$ Weather Ahead", app.Items("_lstSearchResults")[0]);
+                app.Do("type _txtSearch rude");
+                app.WaitForScreen("0: Mayor Says D@#$ On Air");
                 app.Do("tap settings");
                 app.Do("check _cbxCategorySports");
                 app.Do("check _cbxProfanityFilter");
                 string main = app.Do("back");
                 Assert.DoesNotContain("_piSports", main);
                 Assert.Contains("_piVideo", main);
-                app.Do("type _txtSearch crap");
-                AppScreen.Until(() => app.Items("_lstSearchResults")?[0] == "Crap Weather Ahead", "the unfiltered title");
+                app.Do("type _txtSearch rude");
+                app.WaitForScreen("0: Mayor Says Damn On Air");
             }
         }
 
