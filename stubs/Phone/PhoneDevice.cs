@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -97,7 +98,7 @@ namespace PhoneStandIn
             using (Stream manifest = app.GetManifestResourceStream("Properties/WMAppManifest.xml"))
             {
                 if (manifest == null)
-                    throw new InvalidOperationException("The app has no Properties/WMAppManifest.xml");
+                    throw new CommandException("The app has no Properties/WMAppManifest.xml");
                 XElement task = XDocument.Load(manifest).Descendants().First(e => e.Name.LocalName == "DefaultTask");
                 return (string)task.Attribute("NavigationPage");
             }
@@ -114,11 +115,21 @@ namespace PhoneStandIn
                 if (command == "wait")
                     Thread.Sleep(TimeSpan.FromSeconds(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
                 else if (command != "screen")
-                    Ui.Invoke(() => Run(command, words, rest));
+                {
+                    Action action = null;
+                    Ui.Invoke(() => action = Prepare(command, words, rest));
+                    Ui.Invoke(action);
+                }
+            }
+            catch (Exception e) when (e is CommandException || e.InnerException is CommandException)
+            {
+                Output("error: " + (e.InnerException ?? e).Message);
             }
             catch (Exception e)
             {
-                Output("error: " + (e.InnerException ?? e).Message);
+                // An exception from the app's own handler goes where the phone sends it: to the app.
+                var error = ExceptionDispatchInfo.Capture(e.InnerException ?? e);
+                Ui.BeginInvoke(() => error.Throw());
             }
             if (!Running)
                 return null;
@@ -126,74 +137,81 @@ namespace PhoneStandIn
             return Screen();
         }
 
-        private void Run(string command, string[] words, string rest)
+        /// <summary>Finds what the command acts on (a CommandException when it cannot) and gives the user's action.</summary>
+        private Action Prepare(string command, string[] words, string rest)
         {
-            PhoneApplicationService service = PhoneApplicationService.Current;
-            switch (command)
+            try
             {
-                case "tap":
-                    Tap(Find(rest));
-                    break;
-                case "type":
-                    var box = (TextBox)FindElement(words[1]);
-                    box.Text = rest.Substring(words[1].Length).Trim();
-                    box.Focus();
-                    box.RaiseKey(Key.Enter);
-                    break;
-                case "check":
-                    ((ToggleButton)FindElement(rest)).PerformClick();
-                    break;
-                case "select":
-                    ((Selector)FindElement(words[1])).SelectedIndex = int.Parse(words[2]);
-                    break;
-                case "hold":
-                    Hold((ItemsControl)FindElement(words[1]), int.Parse(words[2]));
-                    break;
-                case "back":
-                    if (_openMenu != null)
-                        CloseMenu();
-                    else if (!Frame.PressBack())
-                        Close(service);
-                    break;
-                case "rotate":
-                    Frame.Rotate(rest.StartsWith("l") ? PageOrientation.LandscapeLeft : PageOrientation.PortraitUp);
-                    break;
-                case "browse":
-                    var browser = Elements(Page).OfType<WebBrowser>().FirstOrDefault(e => IsShown(e));
-                    if (browser == null)
-                        throw new InvalidOperationException("no web browser on this page");
-                    browser.Browse(new Uri(rest, UriKind.Absolute));
-                    break;
-                case "doubletap":
-                    Listener(rest).RaiseDoubleTap(new Point(100, 100));
-                    break;
-                case "drag":
-                    Listener(words[1]).RaiseDrag(new Point(100, 100), Number(words[2]), Number(words[3]));
-                    break;
-                case "pinch":
-                    Listener(words[1]).RaisePinch(new Point(100, 100), new Point(200, 200), Number(words[2]));
-                    break;
-                case "deactivate":
-                    Frame.Deactivate();
-                    service.RaiseDeactivated();
-                    break;
-                case "activate":
-                    service.RaiseActivated(true);
-                    Frame.Reactivate();
-                    break;
-                case "tombstone":
-                    Frame.Deactivate();
-                    service.RaiseDeactivated();
-                    var saved = new Tombstone { State = service.SaveState(), Journal = Frame.SaveJournal() };
-                    using (var writer = File.CreateText(TombstoneFile))
-                        new XmlSerializer(typeof(Tombstone)).Serialize(writer, saved);
-                    Stop("tombstoned");
-                    break;
-                case "close":
-                    Close(service);
-                    break;
-                default:
-                    throw new InvalidOperationException("unknown command. " + Help);
+                PhoneApplicationService service = PhoneApplicationService.Current;
+                switch (command)
+                {
+                    case "tap":
+                        object target = Find(rest);
+                        return () => Tap(target);
+                    case "type":
+                        var box = (TextBox)FindElement(words[1]);
+                        string text = rest.Substring(words[1].Length).Trim();
+                        return () => { box.Text = text; box.Focus(); box.RaiseKey(Key.Enter); };
+                    case "check":
+                        var toggle = (ToggleButton)FindElement(rest);
+                        return toggle.PerformClick;
+                    case "select":
+                        var selector = (Selector)FindElement(words[1]);
+                        int index = int.Parse(words[2]);
+                        return () => selector.SelectedIndex = index;
+                    case "hold":
+                        ContextMenu menu = MenuOf((ItemsControl)FindElement(words[1]), int.Parse(words[2]));
+                        return () => { _openMenu = menu; menu.IsOpen = true; };
+                    case "back":
+                        return () =>
+                        {
+                            if (_openMenu != null)
+                                CloseMenu();
+                            else if (!Frame.PressBack())
+                                Close(service);
+                        };
+                    case "rotate":
+                        return () => Frame.Rotate(rest.StartsWith("l") ? PageOrientation.LandscapeLeft : PageOrientation.PortraitUp);
+                    case "browse":
+                        var browser = Elements(Page).OfType<WebBrowser>().FirstOrDefault(e => IsShown(e));
+                        if (browser == null)
+                            throw new CommandException("no web browser on this page");
+                        var uri = new Uri(rest, UriKind.Absolute);
+                        return () => browser.Browse(uri);
+                    case "doubletap":
+                        var tapped = Listener(rest);
+                        return () => tapped.RaiseDoubleTap(new Point(100, 100));
+                    case "drag":
+                        var dragged = Listener(words[1]);
+                        double dx = Number(words[2]), dy = Number(words[3]);
+                        return () => dragged.RaiseDrag(new Point(100, 100), dx, dy);
+                    case "pinch":
+                        var pinched = Listener(words[1]);
+                        double ratio = Number(words[2]);
+                        return () => pinched.RaisePinch(new Point(100, 100), new Point(200, 200), ratio);
+                    case "deactivate":
+                        return () => { Frame.Deactivate(); service.RaiseDeactivated(); };
+                    case "activate":
+                        return () => { service.RaiseActivated(true); Frame.Reactivate(); };
+                    case "tombstone":
+                        return () =>
+                        {
+                            Frame.Deactivate();
+                            service.RaiseDeactivated();
+                            var saved = new Tombstone { State = service.SaveState(), Journal = Frame.SaveJournal() };
+                            using (var writer = File.CreateText(TombstoneFile))
+                                new XmlSerializer(typeof(Tombstone)).Serialize(writer, saved);
+                            Stop("tombstoned");
+                        };
+                    case "close":
+                        return () => Close(service);
+                    default:
+                        throw new CommandException("unknown command. " + Help);
+                }
+            }
+            catch (Exception e) when (!(e is CommandException))
+            {
+                throw new CommandException(e.Message);
             }
         }
 
@@ -313,7 +331,7 @@ namespace PhoneStandIn
             var found = ScreenElements().OfType<FrameworkElement>().Where(e => e.Name == name).ToList();
             var element = found.FirstOrDefault(IsShown) ?? found.FirstOrDefault();
             if (element == null)
-                throw new InvalidOperationException("nothing named " + name + " on this page");
+                throw new CommandException("nothing named " + name + " on this page");
             return element;
         }
 
@@ -364,13 +382,12 @@ namespace PhoneStandIn
             }
         }
 
-        private void Hold(ItemsControl list, int index)
+        private static ContextMenu MenuOf(ItemsControl list, int index)
         {
-            UIElement container = list.Containers[index];
-            _openMenu = Elements(container).Select(ContextMenuService.GetContextMenu).FirstOrDefault(m => m != null);
-            if (_openMenu == null)
-                throw new InvalidOperationException("this item has no context menu");
-            _openMenu.IsOpen = true;
+            ContextMenu menu = Elements(list.Containers[index]).Select(ContextMenuService.GetContextMenu).FirstOrDefault(m => m != null);
+            if (menu == null)
+                throw new CommandException("this item has no context menu");
+            return menu;
         }
 
         private void CloseMenu()
@@ -384,7 +401,7 @@ namespace PhoneStandIn
         {
             var listener = Elements(FindElement(name)).Select(GestureService.FindGestureListener).FirstOrDefault(l => l != null);
             if (listener == null)
-                throw new InvalidOperationException(name + " takes no gestures");
+                throw new CommandException(name + " takes no gestures");
             return listener;
         }
 
@@ -463,7 +480,7 @@ namespace PhoneStandIn
 
         private static string TextOf(UIElement element)
         {
-            return string.Join(" | ", Elements(element).Where(IsShownWithin(element)).OfType<TextBlock>().Select(t => t.Text).Where(t => !string.IsNullOrEmpty(t)));
+            return string.Join(" | ", Elements(element).Where(IsShownWithin(element)).Select(e => e is TextBlock ? ((TextBlock)e).Text : e is ButtonBase ? Own(e) : null).Where(t => !string.IsNullOrEmpty(t)));
         }
 
         private static Func<DependencyObject, bool> IsShownWithin(UIElement root)
@@ -489,6 +506,12 @@ namespace PhoneStandIn
                 string path = Path.Combine(_folder, name.Name + ".dll");
                 return name.Name != "WindowsPhone" && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
             }
+        }
+
+        /// <summary>A command the phone cannot carry out (nothing of that name, no such command).</summary>
+        public class CommandException : Exception
+        {
+            public CommandException(string message) : base(message) { }
         }
 
         public class Tombstone

@@ -62,6 +62,8 @@ namespace ZalmeRen.Tests
 
         private static void Copy(string from, string to)
         {
+            if (!Directory.Exists(from))
+                return;
             foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
                 string target = Path.Combine(to, Path.GetRelativePath(from, file));
