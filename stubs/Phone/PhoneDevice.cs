@@ -480,7 +480,7 @@ namespace PhoneStandIn
 
         private static string TextOf(UIElement element)
         {
-            return string.Join(" | ", Elements(element).Where(IsShownWithin(element)).Select(e => e is TextBlock ? ((TextBlock)e).Text : e is ButtonBase ? Own(e) : null).Where(t => !string.IsNullOrEmpty(t)));
+            return string.Join(" | ", Elements(element).Where(IsShownWithin(element)).Select(e => e is TextBlock ? ((TextBlock)e).Text : e is ButtonBase && e != element ? Own(e) : null).Where(t => !string.IsNullOrEmpty(t)));
         }
 
         private static Func<DependencyObject, bool> IsShownWithin(UIElement root)
