@@ -334,7 +334,7 @@ namespace ZalmeRen
                         b.IsEnabled = true;
                     }
 
-                    ApplicationBar.IsMenuEnabled = false;
+                    ApplicationBar.IsMenuEnabled = true;
                 }
 
                 // applicationbar ground zero defaults here:
@@ -625,6 +625,7 @@ namespace ZalmeRen
                 return;
             }
 
+            App.ViewModel.AddPopularNewsItem(CurrentNewsItem, PopularType.Twitter);
             App.ViewModel.LogUsageToService("soc-twit-start", CurrentNewsItem.Title);
 
             // Titles over 80 characters are cut to 80 and get "..." added. Example: a

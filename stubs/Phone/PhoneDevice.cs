@@ -28,6 +28,7 @@ namespace PhoneStandIn
         public const string Help = "commands: tap NAME|TEXT, type NAME TEXT, check NAME, select NAME INDEX, hold LIST INDEX (its context menu), back, "
             + "rotate landscape|portrait, browse URL, doubletap NAME, drag NAME DX DY, pinch NAME RATIO, deactivate, activate, tombstone, close, wait SECONDS, screen";
 
+        private static readonly TimeSpan SplashTime = TimeSpan.FromMilliseconds(400);
         private readonly string _storage;
         private ContextMenu _openMenu;
 
@@ -72,6 +73,8 @@ namespace PhoneStandIn
             {
                 Type appType = app.GetTypes().First(t => t.IsSubclassOf(typeof(Application)));
                 Activator.CreateInstance(appType);
+                // The splash screen: the phone shows it for a moment while the app starts.
+                Thread.Sleep(SplashTime);
                 PhoneApplicationService service = PhoneApplicationService.Current;
                 if (File.Exists(TombstoneFile))
                 {
