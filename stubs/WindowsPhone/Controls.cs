@@ -683,10 +683,15 @@ namespace System.Windows.Controls.Primitives
                 SelectionChanged(this, e);
         }
 
+        /// <summary>A panorama, pivot or list picker always shows one of its items once it has some.</summary>
+        internal virtual bool SelectsFirstItem { get { return false; } }
+
         protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             if (_selectedIndex >= Items.Count)
                 Select(-1);
+            if (SelectsFirstItem && _selectedIndex < 0 && Items.Count > 0)
+                Select(0);
         }
     }
 

@@ -96,12 +96,7 @@ namespace Microsoft.Phone.Controls
             set { SelectedItem = value; }
         }
 
-        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-        {
-            base.OnItemsChanged(e);
-            if (SelectedIndex < 0 && Items.Count > 0)
-                SelectedIndex = 0;
-        }
+        internal override bool SelectsFirstItem { get { return true; } }
     }
 
     public class PanoramaItem : ContentControl
@@ -116,12 +111,7 @@ namespace Microsoft.Phone.Controls
         public object Title { get; set; }
         public DataTemplate HeaderTemplate { get; set; }
 
-        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-        {
-            base.OnItemsChanged(e);
-            if (SelectedIndex < 0 && Items.Count > 0)
-                SelectedIndex = 0;
-        }
+        internal override bool SelectsFirstItem { get { return true; } }
     }
 
     public class PivotItem : ContentControl
@@ -141,12 +131,7 @@ namespace Microsoft.Phone.Controls
         public ListPickerMode ListPickerMode { get; private set; }
         public int ItemCountThreshold { get; set; }
 
-        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-        {
-            base.OnItemsChanged(e);
-            if (SelectedIndex < 0 && Items.Count > 0)
-                SelectedIndex = 0;
-        }
+        internal override bool SelectsFirstItem { get { return true; } }
     }
 
     public class ContextMenu : ItemsControl
