@@ -23,6 +23,7 @@ namespace ZalmeRen.Tests
                 using (var app = new AppRun())
                 {
                     app.WaitForScreen("Area Man Finishes Entire Crossword");
+                    Until(() => app.Phone.Read(() => (bool)app.ViewModel().ApplicationUpdateAvailable) == offers > 0);
                     app.Answers.Enqueue("ok");
                     for (int i = 0; i < 3; i++)
                     {
