@@ -20,11 +20,10 @@ namespace ZalmeRen.Tests
             File.WriteAllText(file, "App=" + latest + "\n");
             try
             {
-                using (var app = new AppRun())
+                using (var app = new AppRun(null, "ok"))
                 {
                     app.WaitForScreen("Area Man Finishes Entire Crossword");
                     Until(() => app.Phone.Read(() => (bool)app.ViewModel().ApplicationUpdateAvailable) == offers > 0);
-                    app.Answers.Enqueue("ok");
                     for (int i = 0; i < 3; i++)
                     {
                         app.Do("select _lstTodaysNews 0");

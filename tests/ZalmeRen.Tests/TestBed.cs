@@ -81,9 +81,12 @@ namespace ZalmeRen.Tests
         public readonly PhoneDevice Phone;
         public readonly string Storage;
 
-        /// <summary>Starts the app; a storage folder given again is the same phone (its settings and tombstone).</summary>
-        public AppRun(string storage = null)
+        /// <summary>Starts the app; a storage folder given again is the same phone (its settings and tombstone).
+        /// Answers given here are there for a message box the app shows while it starts.</summary>
+        public AppRun(string storage = null, params string[] answers)
         {
+            foreach (string answer in answers)
+                Answers.Enqueue(answer);
             Net.Ensure();
             Storage = storage ?? NewStorage();
             Phone = new PhoneDevice(Storage)
