@@ -229,7 +229,7 @@ namespace ZalmeRen
             }
 
             // A new load may start only when idle at index 0; a follow-up call for the next URI is
-            // accepted only while Loading with the index past 0. Any other call is dropped, so a
+            // accepted only while LoadInProgress with the index past 0. Any other call is dropped, so a
             // second request made mid-load is ignored rather than interleaved.
             if ((!this.LoadingState.Equals(DataLoadingState.LoadInProgress) && _currentUriIndex == 0)
                 || (this.LoadingState.Equals(DataLoadingState.LoadInProgress) && _currentUriIndex > 0))
@@ -237,7 +237,7 @@ namespace ZalmeRen
                 this.LoadingState = DataLoadingState.LoadInProgress;
 
                 // An empty URI starts no download, so no completion fires and LoadingState stays
-                // Loading.
+                // LoadInProgress.
                 if (!String.IsNullOrEmpty(this.FeedUris[_currentUriIndex]))
                 {
                     WebClientEx webClientEx = new WebClientEx();

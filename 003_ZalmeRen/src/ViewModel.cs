@@ -899,7 +899,7 @@ namespace ZalmeRen
         }
 
         /// <summary>
-        /// On Complete, replaces the list, tags every item as text or image, and starts the body
+        /// On LoadComplete, replaces the list, tags every item as text or image, and starts the body
         /// prefetch. The token is freed on LoadComplete or LoadFailed. The state is published last,
         /// through the dispatcher.
         /// </summary>
