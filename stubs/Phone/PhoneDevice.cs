@@ -277,25 +277,6 @@ namespace PhoneStandIn
             }
         }
 
-        /// <summary>Waits (up to a time) until a condition read on the UI thread holds.</summary>
-        public bool WaitFor(Func<bool> condition, double seconds = 10)
-        {
-            DateTime deadline = DateTime.Now.AddSeconds(seconds);
-            do
-            {
-                bool met = false;
-                Ui.Invoke(() => met = condition());
-                if (met)
-                {
-                    Settle();
-                    return true;
-                }
-                Thread.Sleep(50);
-            }
-            while (DateTime.Now < deadline);
-            return false;
-        }
-
         /// <summary>Runs code on the UI thread.</summary>
         public T Read<T>(Func<T> read)
         {
@@ -323,10 +304,7 @@ namespace PhoneStandIn
 
         private static bool IsShown(DependencyObject d)
         {
-            for (var e = d as UIElement; e != null; e = VisualTreeHelper.GetParent(e) as UIElement)
-                if (e.Visibility == Visibility.Collapsed || e.Opacity == 0)
-                    return false;
-            return true;
+            return IsShownWithin(null)(d);
         }
 
         private UIElement FindElement(string name)

@@ -1,9 +1,9 @@
 using System;
-using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using AllaRio.PhoneControls;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -43,13 +43,12 @@ namespace ZalmeRen.Tests
                 ad = new ServerBasedAdControl(AdService);
                 ad.LoadRemoteAd();
             });
-            DateTime deadline = DateTime.Now.AddSeconds(10);
             object content = null;
-            while (content == null && DateTime.Now < deadline)
+            Until(() =>
             {
-                Thread.Sleep(50);
                 Deployment.Current.Dispatcher.Invoke(() => content = ad.Content);
-            }
+                return content != null;
+            });
             string text = null;
             Deployment.Current.Dispatcher.Invoke(() => text = ((TextBlock)((UserControl)content).Content).Text);
             Assert.Equal("sample ad: your ad here", text);

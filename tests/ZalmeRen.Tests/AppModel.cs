@@ -23,7 +23,10 @@ namespace ZalmeRen.Tests
 
         public static void Until(Func<bool> condition, double seconds = 10)
         {
-            Assert.True(SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(seconds)));
+            DateTime deadline = DateTime.Now.AddSeconds(seconds);
+            while (!condition() && DateTime.Now < deadline)
+                Thread.Sleep(50);
+            Assert.True(condition());
         }
     }
 }

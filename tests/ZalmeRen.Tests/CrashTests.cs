@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows;
 using AllaRio.PhoneControls;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -24,9 +25,7 @@ namespace ZalmeRen.Tests
             int logged = Net.Log.Length;
             using (var app = new AppRun(storage))
             {
-                DateTime deadline = DateTime.Now.AddSeconds(10);
-                while (!Net.Log.Substring(logged).Contains("ReportErrorEx") && DateTime.Now < deadline)
-                    System.Threading.Thread.Sleep(50);
+                Until(() => Net.Log.Substring(logged).Contains("ReportErrorEx"));
             }
             Assert.Contains("ReportErrorEx content=---------Handle Location---------\nApplication_UnhandledException\n---------Message---------\nSystem.InvalidOperationException\ntC crash\n", Net.Log.Substring(logged));
             Assert.False(File.Exists(crashLog));

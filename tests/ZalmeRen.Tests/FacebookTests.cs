@@ -1,4 +1,5 @@
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -22,7 +23,7 @@ namespace ZalmeRen.Tests
                 app.Do("tap share");
                 app.WaitForScreen("== /NewsItemPage.xaml ==");
                 Assert.Contains("> facebook post: me/feed | name=Area Man Finishes Entire Crossword | message=my own words | link=http://www.zalmeren.example/articles/area-man-crossword.html", app.Printed);
-                app.Phone.WaitFor(() => Net.Log.Substring(logged).Contains("c=soc-fb-post"));
+                Until(() => Net.Log.Substring(logged).Contains("c=soc-fb-post"));
                 Assert.Contains("d=Area Man Finishes Entire Crossword c=soc-fb-post", Net.Log.Substring(logged));
                 Assert.Contains("t=Area Man Finishes Entire Crossword", Net.Log.Substring(logged));
             }
@@ -47,7 +48,7 @@ namespace ZalmeRen.Tests
                 app.Do("browse https://www.facebook.com/connect/login_success.html#access_token=tC-fresh");
                 app.WaitForScreen("== /NewsItemPage.xaml ==");
                 Assert.Contains("> facebook post: me/feed | name=tC stale token | message=naps | link= | picture= | description=say 'zzz'", app.Printed);
-                Assert.True(app.Phone.WaitFor(() => Net.Log.Contains("d=tC stale token c=soc-fb-post")));
+                Until(() => Net.Log.Contains("d=tC stale token c=soc-fb-post"));
             }
         }
     }

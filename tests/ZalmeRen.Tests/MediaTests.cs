@@ -28,8 +28,7 @@ namespace ZalmeRen.Tests
                 Assert.Contains("_cmdRewind: HyperlinkButton (rewind) (disabled)", screen);
                 Assert.Contains("_cmdStop: HyperlinkButton (stop) (disabled)", screen);
 
-                StackPanel controls = null;
-                app.Phone.Read(() => controls = (StackPanel)((UserControl)app.Phone.Page.FindName("_mediaVideo")).FindName("_pnlControls"));
+                var controls = app.Read<StackPanel, UserControl>("_mediaVideo", v => (StackPanel)v.FindName("_pnlControls"));
                 app.Do("rotate landscape");
                 Assert.Equal(Orientation.Horizontal, app.Phone.Read(() => controls.Orientation));
                 Assert.Equal(0, app.Phone.Read(() => Grid.GetColumn(controls)));

@@ -3,20 +3,13 @@ using System.Collections.Generic;
 using System.Threading;
 using AllaRio.Util;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
     /// <summary>Job 28: LocalThreadPool.</summary>
     public class ThreadPoolTests
     {
-        private static void WaitUntil(Func<bool> condition)
-        {
-            DateTime deadline = DateTime.Now.AddSeconds(5);
-            while (!condition() && DateTime.Now < deadline)
-                Thread.Sleep(10);
-            Assert.True(condition());
-        }
-
         [Fact]
         public void Tasks_run_one_at_a_time_in_order_between_PoolActive_and_PoolEmpty()
         {
@@ -33,7 +26,7 @@ namespace ZalmeRen.Tests
                     lock (events) events.Add("task " + state);
                     Interlocked.Decrement(ref running);
                 }, i, null);
-            WaitUntil(() => { lock (events) return events.Contains("task 2") && events[events.Count - 1] == "empty"; });
+            Until(() => { lock (events) return events.Contains("task 2") && events[events.Count - 1] == "empty"; }, 5);
             Assert.Equal(1, most);
             Assert.Equal("active", events[0]);
             Assert.Equal(new[] { "task 0", "task 1", "task 2" }, events.FindAll(e => e.StartsWith("task")));
@@ -48,19 +41,19 @@ namespace ZalmeRen.Tests
             pool.PendingOverflow += (s, e) => overflows++;
             IDisposable token = pool.CreateToken();
             pool.AddTask(s => { lock (ran) ran.Add("held"); }, null, token);
-            WaitUntil(() => { lock (ran) return ran.Count == 1; });
+            Until(() => { lock (ran) return ran.Count == 1; }, 5);
 
             pool.AddTask(s => { lock (ran) ran.Add("queued"); }, null, null);
             pool.AddTask(s => { lock (ran) ran.Add("over"); }, null, null);
             pool.AddTask(s => { lock (ran) ran.Add("forced"); }, null, null, true);
-            WaitUntil(() => { lock (ran) return ran.Contains("forced"); });
+            Until(() => { lock (ran) return ran.Contains("forced"); }, 5);
             Thread.Sleep(100);
             lock (ran)
                 Assert.Equal(new[] { "held", "forced" }, ran);
             Assert.Equal(2, overflows);
 
             token.Dispose();
-            WaitUntil(() => { lock (ran) return ran.Count == 4; });
+            Until(() => { lock (ran) return ran.Count == 4; }, 5);
             Assert.Equal(new[] { "held", "forced", "queued", "over" }, ran);
         }
     }

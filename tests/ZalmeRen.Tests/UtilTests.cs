@@ -5,6 +5,7 @@ using System.IO.IsolatedStorage;
 using System.Threading;
 using AllaRio.Util;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -112,10 +113,7 @@ namespace ZalmeRen.Tests
             Assert.False(monitor.IsNetworkReady());
             Assert.Equal(Microsoft.Phone.Net.NetworkInformation.NetworkInterfaceType.Unknown, monitor.CurrentNetworkType);
             monitor.SetNetworkCheckInterval(50);
-            DateTime deadline = DateTime.Now.AddSeconds(5);
-            while (!monitor.IsNetworkReady() && DateTime.Now < deadline)
-                Thread.Sleep(20);
-            Assert.True(monitor.IsNetworkReady());
+            Until(() => monitor.IsNetworkReady(), 5);
             Assert.Equal("myfile1xml", Util.GenerateValidFilename("My File-1.xml"));
         }
     }
