@@ -194,15 +194,6 @@ namespace System.Windows.Controls
         public static void SetZIndex(UIElement element, int value) { element.SetValue(ZIndexProperty, value); }
     }
 
-    public class VirtualizingStackPanel : StackPanel
-    {
-    }
-
-    public class WrapPanel : Panel
-    {
-        public Orientation Orientation { get; set; }
-    }
-
     public enum Orientation { Vertical, Horizontal }
 
     [ContentProperty("Child")]
@@ -231,7 +222,6 @@ namespace System.Windows.Controls
     [ContentProperty("Text")]
     public class TextBlock : FrameworkElement
     {
-        public TextBlock() { Inlines = new List<Documents.Inline>(); }
         public string Text { get; set; }
         public TextWrapping TextWrapping { get; set; }
         public TextAlignment TextAlignment { get; set; }
@@ -241,11 +231,7 @@ namespace System.Windows.Controls
         public FontWeight FontWeight { get; set; }
         public FontStyle FontStyle { get; set; }
         public Thickness Padding { get; set; }
-        public TextTrimming TextTrimming { get; set; }
-        public List<Documents.Inline> Inlines { get; private set; }
     }
-
-    public enum TextTrimming { None, WordEllipsis }
 
     public class TextBox : Control
     {
@@ -275,11 +261,6 @@ namespace System.Windows.Controls
 
         public void SelectAll() { }
         public void Select(int start, int length) { }
-    }
-
-    public class PasswordBox : Control
-    {
-        public string Password { get; set; }
     }
 
     public class TextChangedEventArgs : RoutedEventArgs
@@ -337,11 +318,6 @@ namespace System.Windows.Controls
         public bool IsIndeterminate { get; set; }
     }
 
-    public class Slider : RangeBase
-    {
-        public Orientation Orientation { get; set; }
-    }
-
     public class ItemCollection : ObservableCollection<object>
     {
     }
@@ -352,17 +328,17 @@ namespace System.Windows.Controls
     {
         private IEnumerable _itemsSource;
         private readonly List<UIElement> _containers = new List<UIElement>();
+        private bool _reading;
 
         public ItemsControl()
         {
             Items = new ItemCollection();
-            Items.CollectionChanged += (s, e) => { Regenerate(); OnItemsChanged(e); };
+            Items.CollectionChanged += (s, e) => { if (!_reading) Regenerate(); OnItemsChanged(e); };
         }
 
         public ItemCollection Items { get; private set; }
         public DataTemplate ItemTemplate { get; set; }
         public ItemsPanelTemplate ItemsPanel { get; set; }
-        public string DisplayMemberPath { get; set; }
 
         public IEnumerable ItemsSource
         {
@@ -388,12 +364,22 @@ namespace System.Windows.Controls
                 Dispatcher.BeginInvoke(ReadItemsSource);
         }
 
+        /// <summary>Takes the source's items anew; the containers are built once, after the last.</summary>
         private void ReadItemsSource()
         {
-            Items.Clear();
-            if (_itemsSource != null)
-                foreach (object item in _itemsSource.Cast<object>().ToList())
-                    Items.Add(item);
+            _reading = true;
+            try
+            {
+                Items.Clear();
+                if (_itemsSource != null)
+                    foreach (object item in _itemsSource.Cast<object>().ToList())
+                        Items.Add(item);
+            }
+            finally
+            {
+                _reading = false;
+            }
+            Regenerate();
         }
 
         protected virtual void OnItemsChanged(NotifyCollectionChangedEventArgs e) { }
@@ -422,7 +408,7 @@ namespace System.Windows.Controls
             DependencyObject content = ItemTemplate != null ? ItemTemplate.LoadContent() : null;
             var container = GetContainerForItem();
             container.DataContext = item;
-            container.Content = content ?? (object)new TextBlock { Text = item == null ? string.Empty : Convert.ToString(DisplayMemberPath != null && item.GetType().GetProperty(DisplayMemberPath) != null ? item.GetType().GetProperty(DisplayMemberPath).GetValue(item, null) : item) };
+            container.Content = content ?? (object)new TextBlock { Text = Convert.ToString(item) };
             return container;
         }
 
@@ -442,28 +428,18 @@ namespace System.Windows.Controls
     {
     }
 
-    public class ContentPresenter : ContentControl
-    {
-    }
-
     public class ListBox : Selector
     {
-        public SelectionMode SelectionMode { get; set; }
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
 
         protected override ContentControl GetContainerForItem()
         {
             return new ListBoxItem();
         }
-
-        public void ScrollIntoView(object item) { }
     }
-
-    public enum SelectionMode { Single, Multiple, Extended }
 
     public class ListBoxItem : ContentControl
     {
-        public bool IsSelected { get; set; }
     }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
@@ -549,10 +525,6 @@ namespace System.Windows.Controls
                 Dispatcher.BeginInvoke(() => CurrentStateChanged(this, new RoutedEventArgs { OriginalSource = this }));
         }
     }
-
-    public class InkPresenter : Canvas
-    {
-    }
 }
 
 namespace System.Windows
@@ -587,7 +559,6 @@ namespace System.Windows.Controls.Primitives
     public abstract class ButtonBase : ContentControl
     {
         public event RoutedEventHandler Click;
-        public ClickMode ClickMode { get; set; }
 
         /// <summary>A tap on the button (used by the phone program).</summary>
         public void PerformClick()
@@ -603,8 +574,6 @@ namespace System.Windows.Controls.Primitives
                 Click(this, new RoutedEventArgs { OriginalSource = this });
         }
     }
-
-    public enum ClickMode { Release, Press, Hover }
 
     public class ToggleButton : ButtonBase
     {
@@ -742,10 +711,6 @@ namespace System.Windows.Controls.Primitives
             get { return _child != null ? new[] { _child } : Enumerable.Empty<UIElement>(); }
         }
     }
-
-    public class Thumb : Control
-    {
-    }
 }
 
 namespace System.Windows.Shapes
@@ -764,37 +729,4 @@ namespace System.Windows.Shapes
         public double RadiusY { get; set; }
     }
 
-    public class Ellipse : Shape
-    {
-    }
-
-    public class Path : Shape
-    {
-        public Geometry Data { get; set; }
-    }
-
-    public class Line : Shape
-    {
-        public double X1 { get; set; }
-        public double Y1 { get; set; }
-        public double X2 { get; set; }
-        public double Y2 { get; set; }
-    }
-}
-
-namespace System.Windows.Documents
-{
-    public abstract class Inline : DependencyObject
-    {
-    }
-
-    [ContentProperty("Text")]
-    public class Run : Inline
-    {
-        public string Text { get; set; }
-    }
-
-    public class LineBreak : Inline
-    {
-    }
 }
