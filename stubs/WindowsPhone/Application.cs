@@ -130,22 +130,17 @@ namespace System.Windows
         /// <summary>The app assembly's XAML paths and the classes they define, for navigation.</summary>
         internal static Type FindPageType(Uri uri)
         {
-            string path = uri.OriginalString.Split('?')[0];
-            StreamResourceInfo info = GetResourceStream(new Uri(path, UriKind.Relative));
+            StreamResourceInfo info = GetResourceStream(uri);
             if (info == null)
                 return null;
             string className;
             using (info.Stream)
-                className = (string)XDocument.Load(info.Stream).Root.Attribute(XName.Get("Class", Markup.XamlReader.X));
-            if (className == null)
-                return null;
-            foreach (Assembly a in AppAssemblies())
+            using (var reader = System.Xml.XmlReader.Create(info.Stream))
             {
-                Type t = a.GetType(className);
-                if (t != null)
-                    return t;
+                reader.MoveToContent();
+                className = reader.GetAttribute("Class", Markup.XamlReader.X);
             }
-            return null;
+            return className != null ? Markup.XamlReader.FindType(className) : null;
         }
     }
 

@@ -492,20 +492,6 @@ namespace System.Windows
             if (LayoutUpdated != null)
                 LayoutUpdated(this, EventArgs.Empty);
         }
-
-        /// <summary>Looks a keyed resource up this element's tree, then in the application's.</summary>
-        internal object FindResource(object key)
-        {
-            for (UIElement e = this; e != null; e = e.VisualParent)
-            {
-                var fe = e as FrameworkElement;
-                if (fe != null && fe.HasResources && fe.Resources.Contains(key))
-                    return fe.Resources[key];
-            }
-            if (Application.Current != null && Application.Current.Resources.Contains(key))
-                return Application.Current.Resources[key];
-            return null;
-        }
     }
 
     public class ResourceDictionary : DependencyObject, IDictionary<object, object>, IDictionary
