@@ -30,19 +30,9 @@ namespace System.Windows.Navigation
         public object Content { get; private set; }
         public Uri Uri { get; private set; }
         public NavigationMode NavigationMode { get; private set; }
-        public bool IsNavigationInitiator { get { return true; } }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
-
-    public class NavigatingCancelEventArgs : CancelEventArgs
-    {
-        internal NavigatingCancelEventArgs(Uri uri, NavigationMode mode) { Uri = uri; NavigationMode = mode; }
-        public Uri Uri { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
-    }
-
-    public delegate void NavigatingCancelEventHandler(object sender, NavigatingCancelEventArgs e);
 
     public class NavigationFailedEventArgs : EventArgs
     {
@@ -64,7 +54,7 @@ namespace System.Windows.Navigation
     {
         internal JournalEntry(Uri source) { Source = source; }
         public Uri Source { get; private set; }
-        internal PhoneApplicationPageBase Page;
+        internal Microsoft.Phone.Controls.PhoneApplicationPage Page;
         internal Dictionary<string, object> State;
     }
 
@@ -76,23 +66,6 @@ namespace System.Windows.Navigation
 
         public bool Navigate(Uri source) { return _frame.Navigate(source); }
         public void GoBack() { _frame.GoBack(); }
-        public bool CanGoBack { get { return _frame.CanGoBack; } }
-        public Uri CurrentSource { get { return _frame.CurrentSource; } }
-        public Uri Source { get { return _frame.CurrentSource; } }
-        public IEnumerable<JournalEntry> BackStack { get { return _frame.BackStack; } }
-        public JournalEntry RemoveBackEntry() { return _frame.RemoveBackEntry(); }
-        public event NavigatedEventHandler Navigated { add { _frame.Navigated += value; } remove { _frame.Navigated -= value; } }
-    }
-
-    /// <summary>The part of a page the frame drives; PhoneApplicationPage derives from it.</summary>
-    public abstract class PhoneApplicationPageBase : UserControl
-    {
-        internal abstract void Enter(NavigationService service, NavigationContext context, Dictionary<string, object> state);
-        internal abstract void NavigatedTo(NavigationEventArgs e);
-        internal abstract void NavigatedFrom(NavigationEventArgs e);
-        internal abstract bool PressBack();
-        internal abstract void ChangeOrientation(Microsoft.Phone.Controls.PageOrientation orientation);
-        internal abstract Dictionary<string, object> PageState { get; }
     }
 }
 
@@ -126,17 +99,10 @@ namespace Microsoft.Phone.Controls
         }
 
         public event NavigatedEventHandler Navigated;
-        public event NavigatingCancelEventHandler Navigating;
         public event NavigationFailedEventHandler NavigationFailed;
-        public event EventHandler<OrientationChangedEventArgs> OrientationChanged;
-        public event EventHandler<ObscuredEventArgs> Obscured;
-        public event EventHandler Unobscured;
 
-        public PageOrientation Orientation { get; private set; } = PageOrientation.PortraitUp;
         public bool CanGoBack { get { return _backStack.Count > 0; } }
         public Uri CurrentSource { get { return _current != null ? _current.Source : null; } }
-        public Uri Source { get { return CurrentSource; } set { Navigate(value); } }
-        public IEnumerable<JournalEntry> BackStack { get { return _backStack.AsEnumerable().Reverse().ToList(); } }
 
         public bool Navigate(Uri source)
         {
@@ -155,41 +121,14 @@ namespace Microsoft.Phone.Controls
             });
         }
 
-        public JournalEntry RemoveBackEntry()
-        {
-            if (_backStack.Count == 0)
-                return null;
-            JournalEntry entry = _backStack[_backStack.Count - 1];
-            _backStack.RemoveAt(_backStack.Count - 1);
-            return entry;
-        }
-
         private void Go(Uri source, NavigationMode mode, JournalEntry target)
         {
-            if (mode == NavigationMode.Back)
-                source = _backStack[_backStack.Count - 1].Source;
-            if (Navigating != null)
-            {
-                var args = new NavigatingCancelEventArgs(source, mode);
-                Navigating(this, args);
-                if (args.Cancel)
-                    return;
-            }
-
-            PhoneApplicationPageBase page;
-            JournalEntry entry;
+            JournalEntry entry = mode == NavigationMode.Back ? _backStack[_backStack.Count - 1] : target ?? new JournalEntry(source);
+            source = entry.Source;
+            PhoneApplicationPage page;
             try
             {
-                if (mode == NavigationMode.Back)
-                {
-                    entry = _backStack[_backStack.Count - 1];
-                    page = entry.Page ?? CreatePage(entry.Source);
-                }
-                else
-                {
-                    entry = target ?? new JournalEntry(source);
-                    page = entry.Page ?? CreatePage(source);
-                }
+                page = entry.Page ?? CreatePage(source);
             }
             catch (Exception e)
             {
@@ -203,9 +142,10 @@ namespace Microsoft.Phone.Controls
                 return;
             }
 
+            var navigated = new NavigationEventArgs(page, source, mode);
             if (_current != null && _current.Page != null)
             {
-                _current.Page.NavigatedFrom(new NavigationEventArgs(page, source, mode));
+                _current.Page.NavigatedFrom(navigated);
                 _current.Page.RaiseUnloaded();
                 if (mode == NavigationMode.New)
                     _backStack.Add(_current);
@@ -219,19 +159,18 @@ namespace Microsoft.Phone.Controls
             page.Enter(new NavigationService(this), new NavigationContext(ParseQuery(source)), fresh ? entry.State : null);
             PhoneStandIn.Host.Report("navigated: " + source);
             Content = page;
-            var e2 = new NavigationEventArgs(page, source, mode);
             if (Navigated != null)
-                Navigated(this, e2);
-            page.NavigatedTo(e2);
+                Navigated(this, navigated);
+            page.NavigatedTo(navigated);
             Dispatcher.BeginInvoke(() => { if (_current == entry) page.RaiseLoaded(); });
         }
 
-        private static PhoneApplicationPageBase CreatePage(Uri source)
+        private static PhoneApplicationPage CreatePage(Uri source)
         {
             Type type = Application.FindPageType(source);
             if (type == null)
                 throw new InvalidOperationException("No XAML page at " + source);
-            return (PhoneApplicationPageBase)Activator.CreateInstance(type);
+            return (PhoneApplicationPage)Activator.CreateInstance(type);
         }
 
         private static Dictionary<string, string> ParseQuery(Uri source)
@@ -277,9 +216,6 @@ namespace Microsoft.Phone.Controls
         /// <summary>Turns the phone (used by the phone program).</summary>
         public void Rotate(PageOrientation orientation)
         {
-            Orientation = orientation;
-            if (OrientationChanged != null)
-                OrientationChanged(this, new OrientationChangedEventArgs(orientation));
             if (_current != null && _current.Page != null)
                 _current.Page.ChangeOrientation(orientation);
         }
@@ -355,19 +291,13 @@ namespace Microsoft.Phone.Controls
         }
     }
 
-    public class ObscuredEventArgs : EventArgs
-    {
-        public bool IsLocked { get; private set; }
-    }
-
     public class TransitionFrame : PhoneApplicationFrame
     {
     }
 
-    public class PhoneApplicationPage : PhoneApplicationPageBase
+    public class PhoneApplicationPage : UserControl
     {
         private Dictionary<string, object> _state = new Dictionary<string, object>();
-        private PageOrientation _orientation = PageOrientation.PortraitUp;
 
         public NavigationService NavigationService { get; private set; }
         public NavigationContext NavigationContext { get; private set; }
@@ -375,18 +305,13 @@ namespace Microsoft.Phone.Controls
         public IApplicationBar ApplicationBar { get; set; }
         public SupportedPageOrientation SupportedOrientations { get; set; }
 
-        public PageOrientation Orientation
-        {
-            get { return _orientation; }
-            set { _orientation = value; }
-        }
+        public PageOrientation Orientation { get; set; } = PageOrientation.PortraitUp;
 
         public event EventHandler<CancelEventArgs> BackKeyPress;
         public event EventHandler<OrientationChangedEventArgs> OrientationChanged;
 
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
 
         protected virtual void OnBackKeyPress(CancelEventArgs e)
         {
@@ -400,7 +325,7 @@ namespace Microsoft.Phone.Controls
                 OrientationChanged(this, e);
         }
 
-        internal override void Enter(NavigationService service, NavigationContext context, Dictionary<string, object> state)
+        internal void Enter(NavigationService service, NavigationContext context, Dictionary<string, object> state)
         {
             NavigationService = service;
             NavigationContext = context;
@@ -408,25 +333,25 @@ namespace Microsoft.Phone.Controls
                 _state = state;
         }
 
-        internal override void NavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
-        internal override void NavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
-        internal override Dictionary<string, object> PageState { get { return _state; } }
+        internal void NavigatedTo(NavigationEventArgs e) { OnNavigatedTo(e); }
+        internal void NavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
+        internal Dictionary<string, object> PageState { get { return _state; } }
 
-        internal override bool PressBack()
+        internal bool PressBack()
         {
             var e = new CancelEventArgs();
             OnBackKeyPress(e);
             return e.Cancel;
         }
 
-        internal override void ChangeOrientation(PageOrientation orientation)
+        internal void ChangeOrientation(PageOrientation orientation)
         {
             bool landscape = (orientation & PageOrientation.Landscape) != 0;
             if (landscape && SupportedOrientations == SupportedPageOrientation.Portrait)
                 return;
             if (!landscape && SupportedOrientations == SupportedPageOrientation.Landscape)
                 return;
-            _orientation = orientation;
+            Orientation = orientation;
             OnOrientationChanged(new OrientationChangedEventArgs(orientation));
         }
     }
