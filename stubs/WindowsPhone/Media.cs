@@ -96,10 +96,6 @@ namespace System.Windows.Media
         public ImageSource ImageSource { get; set; }
     }
 
-    public class LinearGradientBrush : Brush
-    {
-    }
-
     public enum MediaElementState { Closed, Opening, Buffering, Playing, Paused, Stopped, Individualizing, AcquiringLicense }
 
     public enum Stretch { None, Fill, Uniform, UniformToFill }
@@ -134,19 +130,8 @@ namespace System.Windows.Media
     {
     }
 
-    public class BitmapCache : CacheMode
-    {
-    }
-
     public class Projection : DependencyObject
     {
-    }
-
-    public class PlaneProjection : Projection
-    {
-        public double RotationX { get; set; }
-        public double RotationY { get; set; }
-        public double RotationZ { get; set; }
     }
 
     public struct Matrix
@@ -181,34 +166,6 @@ namespace System.Windows.Media
         public double Rotation { get; set; }
         public double TranslateX { get; set; }
         public double TranslateY { get; set; }
-    }
-
-    public class ScaleTransform : Transform
-    {
-        public double CenterX { get; set; }
-        public double CenterY { get; set; }
-        public double ScaleX { get; set; } = 1;
-        public double ScaleY { get; set; } = 1;
-    }
-
-    public class TranslateTransform : Transform
-    {
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public class RotateTransform : Transform
-    {
-        public double CenterX { get; set; }
-        public double CenterY { get; set; }
-        public double Angle { get; set; }
-    }
-
-    [ContentProperty("Children")]
-    public class TransformGroup : Transform
-    {
-        public TransformGroup() { Children = new List<Transform>(); }
-        public List<Transform> Children { get; private set; }
     }
 
     public abstract class Geometry : DependencyObject
@@ -249,16 +206,11 @@ namespace System.Windows.Media.Imaging
         public int PixelHeight { get; protected set; }
     }
 
-    public enum BitmapCreateOptions { None = 0, DelayCreation = 2, IgnoreImageCache = 8, BackgroundCreation = 16 }
-
     public class BitmapImage : BitmapSource
     {
         public BitmapImage() { }
         public BitmapImage(Uri uriSource) { UriSource = uriSource; }
         public Uri UriSource { get; set; }
-        public BitmapCreateOptions CreateOptions { get; set; }
-        public event EventHandler<RoutedEventArgs> ImageOpened;
-        public event EventHandler<Controls.ExceptionRoutedEventArgs> ImageFailed;
     }
 
     /// <summary>A snapshot of an element: its size only, as nothing is drawn.</summary>
@@ -275,9 +227,6 @@ namespace System.Windows.Media.Imaging
             PixelWidth = (int)element.RenderSize.Width;
             PixelHeight = (int)element.RenderSize.Height;
         }
-
-        public int[] Pixels { get { return new int[PixelWidth * PixelHeight]; } }
-        public void Invalidate() { }
     }
 }
 
@@ -314,7 +263,7 @@ namespace System.Windows.Media.Animation
         }
 
         /// <summary>Sets the animation's final value on its target.</summary>
-        internal virtual void ApplyEnd(Dictionary<string, object> names, DependencyObject defaultTarget) { }
+        internal virtual void ApplyEnd(Dictionary<string, object> names) { }
     }
 
     [ContentProperty("Children")]
@@ -329,119 +278,41 @@ namespace System.Windows.Media.Animation
         public static string GetTargetName(Timeline element) { return (string)element.GetValue(TargetNameProperty); }
         public static void SetTargetProperty(Timeline element, PropertyPath path) { element.SetValue(TargetPropertyProperty, path); }
         public static PropertyPath GetTargetProperty(Timeline element) { return (PropertyPath)element.GetValue(TargetPropertyProperty); }
-        public static void SetTarget(Timeline timeline, DependencyObject target) { timeline.SetValue(TargetObjectProperty, target); }
-
-        private static readonly DependencyProperty TargetObjectProperty = DependencyProperty.RegisterAttached("Target", typeof(DependencyObject), typeof(Storyboard), null);
 
         public void Begin()
         {
             _running = true;
             foreach (Timeline child in Children)
-                child.ApplyEnd(NameScope ?? new Dictionary<string, object>(), (DependencyObject)GetValue(TargetObjectProperty));
+                child.ApplyEnd(NameScope ?? new Dictionary<string, object>());
             if (!RepeatBehavior.IsForever && !Children.Any(c => c.RepeatBehavior.IsForever))
                 Dispatcher.BeginInvoke(() => { if (_running) { _running = false; RaiseCompleted(); } });
         }
 
         public void Stop() { _running = false; }
-        public void Pause() { }
-        public void Resume() { }
-        public void Seek(TimeSpan offset) { }
-        public ClockState GetCurrentState() { return _running ? ClockState.Active : ClockState.Stopped; }
     }
-
-    public enum ClockState { Active, Filling, Stopped }
 
     public class DoubleAnimation : Timeline
     {
         public double? From { get; set; }
         public double? To { get; set; }
         public double? By { get; set; }
-        public IEasingFunction EasingFunction { get; set; }
 
-        internal override void ApplyEnd(Dictionary<string, object> names, DependencyObject defaultTarget)
+        internal override void ApplyEnd(Dictionary<string, object> names)
         {
             if (To.HasValue)
-                AnimationTarget.Set(this, names, defaultTarget, To.Value);
+                AnimationTarget.Set(this, names, To.Value);
         }
     }
-
-    [ContentProperty("KeyFrames")]
-    public class DoubleAnimationUsingKeyFrames : Timeline
-    {
-        public DoubleAnimationUsingKeyFrames() { KeyFrames = new List<DoubleKeyFrame>(); }
-        public List<DoubleKeyFrame> KeyFrames { get; private set; }
-
-        internal override void ApplyEnd(Dictionary<string, object> names, DependencyObject defaultTarget)
-        {
-            if (KeyFrames.Count > 0)
-                AnimationTarget.Set(this, names, defaultTarget, KeyFrames[KeyFrames.Count - 1].Value);
-        }
-    }
-
-    [ContentProperty("KeyFrames")]
-    public class ObjectAnimationUsingKeyFrames : Timeline
-    {
-        public ObjectAnimationUsingKeyFrames() { KeyFrames = new List<ObjectKeyFrame>(); }
-        public List<ObjectKeyFrame> KeyFrames { get; private set; }
-
-        internal override void ApplyEnd(Dictionary<string, object> names, DependencyObject defaultTarget)
-        {
-            if (KeyFrames.Count > 0)
-                AnimationTarget.Set(this, names, defaultTarget, KeyFrames[KeyFrames.Count - 1].Value);
-        }
-    }
-
-    public struct KeyTime
-    {
-        public KeyTime(string text) : this() { TimeSpan = TimeSpan.Parse(text, CultureInfo.InvariantCulture); }
-        public TimeSpan TimeSpan { get; private set; }
-    }
-
-    public abstract class DoubleKeyFrame : DependencyObject
-    {
-        public double Value { get; set; }
-        public KeyTime KeyTime { get; set; }
-    }
-
-    public class LinearDoubleKeyFrame : DoubleKeyFrame { }
-    public class EasingDoubleKeyFrame : DoubleKeyFrame { public IEasingFunction EasingFunction { get; set; } }
-    public class DiscreteDoubleKeyFrame : DoubleKeyFrame { }
-    public class SplineDoubleKeyFrame : DoubleKeyFrame { }
-
-    public abstract class ObjectKeyFrame : DependencyObject
-    {
-        public object Value { get; set; }
-        public KeyTime KeyTime { get; set; }
-    }
-
-    public class DiscreteObjectKeyFrame : ObjectKeyFrame { }
-
-    public interface IEasingFunction
-    {
-        double Ease(double normalizedTime);
-    }
-
-    public enum EasingMode { EaseOut, EaseIn, EaseInOut }
-
-    public abstract class EasingFunctionBase : DependencyObject, IEasingFunction
-    {
-        public EasingMode EasingMode { get; set; }
-        public double Ease(double normalizedTime) { return normalizedTime; }
-    }
-
-    public class CubicEase : EasingFunctionBase { }
-    public class QuadraticEase : EasingFunctionBase { }
-    public class ExponentialEase : EasingFunctionBase { public double Exponent { get; set; } }
 
     /// <summary>Resolves Storyboard.TargetName and a TargetProperty path such as "Opacity",
     /// "(UIElement.Opacity)" or "(UIElement.RenderTransform).(CompositeTransform.TranslateY)".</summary>
     internal static class AnimationTarget
     {
-        internal static void Set(Timeline timeline, Dictionary<string, object> names, DependencyObject defaultTarget, object value)
+        internal static void Set(Timeline timeline, Dictionary<string, object> names, object value)
         {
             string name = Storyboard.GetTargetName(timeline);
             PropertyPath path = Storyboard.GetTargetProperty(timeline);
-            object target = defaultTarget;
+            object target = null;
             if (name != null)
                 names.TryGetValue(name, out target);
             if (target == null || path == null || path.Path == null)
