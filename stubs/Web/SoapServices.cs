@@ -38,7 +38,6 @@ namespace Stubs.Web
         /// </summary>
         public Response Handle(byte[] body)
         {
-            XElement envelope;
             try
             {
                 XElement op = XDocument.Parse(Encoding.UTF8.GetString(body)).Root.Element(Soap + "Body").Elements().First();
@@ -49,21 +48,19 @@ namespace Stubs.Web
                     result = Invoke(op);
                 }
                 var reply = new XElement(name + "Response", result == null ? null : new XElement(name + "Result", result));
-                envelope = new XElement(Soap + "Body", InNamespace(reply, op.Name.Namespace));
+                return Reply(200, "OK", InNamespace(reply, op.Name.Namespace));
             }
             catch (Exception ex)
             {
                 Console.WriteLine("soap fault: {0}", ex.Message);
                 var fault = new XElement(Soap + "Fault", new XElement("faultcode", "s:Server"), new XElement("faultstring", ex.Message));
-                envelope = new XElement(Soap + "Body", fault);
-                return Reply(500, "Internal Server Error", envelope);
+                return Reply(500, "Internal Server Error", fault);
             }
-            return Reply(200, "OK", envelope);
         }
 
-        private static Response Reply(int status, string reason, XElement body)
+        private static Response Reply(int status, string reason, XElement content)
         {
-            var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), body);
+            var envelope = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Soap), new XElement(Soap + "Body", content));
             return Response.Text(status, reason, "text/xml; charset=utf-8", envelope.ToString(SaveOptions.DisableFormatting));
         }
 

@@ -15,14 +15,12 @@ using System.Threading.Tasks;
 
 namespace Stubs.Web
 {
-    public class WebServer : IDisposable
+    public class WebServer
     {
         private TcpListener _listener;
         private SoapServices _services;
 
         public string DataFolder { get; private set; }
-
-        public int Port { get; private set; }
 
         /// <summary>
         /// Where the services write what they record (usage logs, crash reports).
@@ -37,23 +35,12 @@ namespace Stubs.Web
             DataFolder = Path.GetFullPath(dataFolder);
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
+            int listening = ((IPEndPoint)_listener.LocalEndpoint).Port;
             if (LogFile == null)
-                LogFile = Path.Combine(Path.GetTempPath(), string.Format("web-{0}.log", Port));
+                LogFile = Path.Combine(Path.GetTempPath(), string.Format("web-{0}.log", listening));
             _services = new SoapServices(DataFolder, LogFile);
             Task.Run(AcceptLoop);
-            return Port;
-        }
-
-        public void Stop()
-        {
-            if (_listener != null)
-                _listener.Stop();
-        }
-
-        public void Dispose()
-        {
-            Stop();
+            return listening;
         }
 
         private async Task AcceptLoop()
@@ -67,7 +54,7 @@ namespace Stubs.Web
                 }
                 catch (Exception)
                 {
-                    return; // stopped
+                    return; // the listener closed
                 }
                 _ = Task.Run(() => Serve(client));
             }
