@@ -1,5 +1,5 @@
 // Stand-in for Silverlight's data binding (System.Windows.Data): one-way bindings from the inherited
-// DataContext (or a named element), re-read when the source raises PropertyChanged; TwoWay also
+// DataContext, re-read when the source raises PropertyChanged; TwoWay also
 // writes a control's own changes back.
 using System;
 using System.Collections.Generic;
@@ -20,24 +20,14 @@ namespace System.Windows.Data
     public class Binding
     {
         public Binding() { Mode = BindingMode.OneWay; }
-        public Binding(string path) : this() { Path = new PropertyPath(path); }
         public PropertyPath Path { get; set; }
         public BindingMode Mode { get; set; }
         public IValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
-        public CultureInfo ConverterCulture { get; set; }
-        public string ElementName { get; set; }
-        public object Source { get; set; }
-        public object FallbackValue { get; set; }
-        public string StringFormat { get; set; }
-    }
-
-    public class BindingExpressionBase
-    {
     }
 
     /// <summary>One binding of one element's property.</summary>
-    public class BindingExpression : BindingExpressionBase
+    public class BindingExpression
     {
         private readonly List<KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler>> _watched = new List<KeyValuePair<INotifyPropertyChanged, PropertyChangedEventHandler>>();
         private object _leaf;
@@ -62,13 +52,8 @@ namespace System.Windows.Data
             _leaf = null;
             _leafProperty = null;
 
-            object value = ParentBinding.Source;
-            if (value == null && ParentBinding.ElementName != null)
-                value = Target.FindName(ParentBinding.ElementName);
-            else if (value == null && Property.Name == "DataContext")
-                value = Target.VisualParent is FrameworkElement ? ((FrameworkElement)Target.VisualParent).DataContext : null;
-            else if (value == null)
-                value = Target.DataContext;
+            object value = Property.Name != "DataContext" ? Target.DataContext
+                : Target.VisualParent is FrameworkElement ? ((FrameworkElement)Target.VisualParent).DataContext : null;
             if (value == null)
                 return;
 
@@ -90,9 +75,7 @@ namespace System.Windows.Data
             }
 
             if (ParentBinding.Converter != null)
-                value = ParentBinding.Converter.Convert(value, Property.PropertyType, ParentBinding.ConverterParameter, ParentBinding.ConverterCulture ?? CultureInfo.CurrentCulture);
-            if (ParentBinding.StringFormat != null && value != null)
-                value = string.Format(ParentBinding.StringFormat, value);
+                value = ParentBinding.Converter.Convert(value, Property.PropertyType, ParentBinding.ConverterParameter, CultureInfo.CurrentCulture);
             object converted;
             if (Markup.XamlReader.TryCoerce(value, Property.PropertyType, out converted))
             {
@@ -130,15 +113,6 @@ namespace System.Windows.Data
         }
     }
 
-    public class RelativeSource
-    {
-    }
-
-    public class CollectionViewSource : DependencyObject
-    {
-        public object Source { get; set; }
-        public object View { get { return Source; } }
-    }
 }
 
 namespace System.Windows
@@ -146,7 +120,6 @@ namespace System.Windows
     public class PropertyPath
     {
         public PropertyPath(string path) { Path = path; }
-        public PropertyPath(object parameter) { Path = parameter as string; }
         public string Path { get; private set; }
     }
 }
