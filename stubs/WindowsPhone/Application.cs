@@ -51,8 +51,6 @@ namespace System.Windows
         public IList ApplicationLifetimeObjects { get; private set; }
 
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
-        public event EventHandler Startup;
-        public event EventHandler Exit;
 
         /// <summary>Gives an exception that escaped queued work to the app; true when the app handled it.</summary>
         internal static bool RaiseUnhandledException(Exception e)
@@ -102,7 +100,7 @@ namespace System.Windows
             if (assembly == null)
                 return null;
             Stream stream = assembly.GetManifestResourceStream(path);
-            return stream == null ? null : new StreamResourceInfo(stream, null);
+            return stream == null ? null : new StreamResourceInfo(stream);
         }
 
         /// <summary>The load context the app runs in: the phone program may load each start of the app anew.</summary>
@@ -178,13 +176,11 @@ namespace System.Windows.Resources
 {
     public class StreamResourceInfo
     {
-        public StreamResourceInfo(Stream stream, string contentType)
+        public StreamResourceInfo(Stream stream)
         {
             Stream = stream;
-            ContentType = contentType;
         }
         public Stream Stream { get; private set; }
-        public string ContentType { get; private set; }
     }
 }
 
@@ -192,22 +188,13 @@ namespace System.Windows.Interop
 {
     public class SilverlightHost
     {
-        public SilverlightHost() { Settings = new Settings(); Content = new Content(); }
+        public SilverlightHost() { Settings = new Settings(); }
         public Settings Settings { get; private set; }
-        public Content Content { get; private set; }
     }
 
     public class Settings
     {
         public bool EnableFrameRateCounter { get; set; }
-        public bool EnableRedrawRegions { get; set; }
-        public bool EnableCacheVisualization { get; set; }
-    }
-
-    public class Content
-    {
-        public double ActualWidth { get { return 480; } }
-        public double ActualHeight { get { return 800; } }
     }
 }
 

@@ -48,7 +48,6 @@ namespace System.Windows.Controls
 
         public bool Focus()
         {
-            RaiseGotFocus();
             return true;
         }
     }

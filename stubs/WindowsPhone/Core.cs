@@ -60,18 +60,10 @@ namespace System.Windows
             if (dp.Changed != null && !Equals(old, value))
                 dp.Changed(this, new DependencyPropertyChangedEventArgs(dp, old, value));
         }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            if (_values != null)
-                _values.Remove(dp);
-        }
     }
 
     public class DependencyProperty
     {
-        public static readonly object UnsetValue = new object();
-
         internal string Name;
         internal object DefaultValue;
         internal PropertyChangedCallback Changed;
@@ -143,7 +135,6 @@ namespace System.Windows
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextWrapping { Wrap = 1, NoWrap = 2 }
     public enum TextAlignment { Center, Left, Right, Justify }
-    public enum FlowDirection { LeftToRight, RightToLeft }
 
     public struct Thickness
     {
@@ -179,7 +170,6 @@ namespace System.Windows
         public Size(double width, double height) : this() { Width = width; Height = height; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public static Size Empty { get { return new Size(double.NegativeInfinity, double.NegativeInfinity); } }
     }
 
     public struct Rect
@@ -202,40 +192,19 @@ namespace System.Windows
     /// <summary>Elements have no layout here: the visual tree is the logical one.</summary>
     public class UIElement : DependencyObject
     {
-        private Visibility _visibility;
-        private double _opacity = 1;
-
-        public Visibility Visibility
-        {
-            get { return _visibility; }
-            set { _visibility = value; }
-        }
-
-        public double Opacity
-        {
-            get { return _opacity; }
-            set { _opacity = value; }
-        }
+        public Visibility Visibility { get; set; }
+        public double Opacity { get; set; } = 1;
 
         public Transform RenderTransform { get; set; }
         public Point RenderTransformOrigin { get; set; }
         public Geometry Clip { get; set; }
         public bool IsHitTestVisible { get; set; } = true;
-        public CacheMode CacheMode { get; set; }
-        public Projection Projection { get; set; }
-        public Size DesiredSize { get; private set; }
         public Size RenderSize { get { return new Size(ActualSizeWidth, ActualSizeHeight); } }
 
         internal virtual double ActualSizeWidth { get { return 0; } }
         internal virtual double ActualSizeHeight { get { return 0; } }
 
-        public event MouseButtonEventHandler MouseLeftButtonDown;
-        public event MouseButtonEventHandler MouseLeftButtonUp;
-        public event MouseEventHandler MouseMove;
-        public event KeyEventHandler KeyDown;
         public event KeyEventHandler KeyUp;
-        public event RoutedEventHandler GotFocus;
-        public event RoutedEventHandler LostFocus;
         public event EventHandler<GestureEventArgs> Tap;
         public event EventHandler<GestureEventArgs> DoubleTap;
         public event EventHandler<GestureEventArgs> Hold;
@@ -272,38 +241,20 @@ namespace System.Windows
                 child.SetVisualParent(this);
         }
 
-        public void Measure(Size availableSize) { }
-        public void Arrange(Rect finalRect) { }
-        public void UpdateLayout() { }
-        public void InvalidateArrange() { }
-        public void InvalidateMeasure() { }
-
         public GeneralTransform TransformToVisual(UIElement visual)
         {
             return new MatrixTransform();
         }
 
-        public bool CaptureMouse() { return true; }
-        public void ReleaseMouseCapture() { }
-
-        /// <summary>Raises the key events as the phone's keyboard would (used by the phone program).</summary>
+        /// <summary>Raises the key event as the phone's keyboard would (used by the phone program).</summary>
         public void RaiseKey(Key key)
         {
-            var e = new KeyEventArgs { Key = key, OriginalSource = this };
-            if (KeyDown != null) KeyDown(this, e);
-            if (KeyUp != null) KeyUp(this, e);
-        }
-
-        internal void RaiseGotFocus()
-        {
-            if (GotFocus != null) GotFocus(this, new RoutedEventArgs { OriginalSource = this });
+            if (KeyUp != null) KeyUp(this, new KeyEventArgs { Key = key, OriginalSource = this });
         }
 
         /// <summary>Raises a tap on this element (used by the phone program).</summary>
         public void RaiseTap()
         {
-            if (MouseLeftButtonDown != null) MouseLeftButtonDown(this, new MouseButtonEventArgs());
-            if (MouseLeftButtonUp != null) MouseLeftButtonUp(this, new MouseButtonEventArgs());
             if (Tap != null) Tap(this, new GestureEventArgs());
         }
     }
@@ -318,17 +269,10 @@ namespace System.Windows
         private List<BindingExpression> _bindings;
 
         public string Name { get; set; }
-        public object Tag { get; set; }
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
         public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;
-        public double MinWidth { get; set; }
-        public double MinHeight { get; set; }
-        public double MaxWidth { get; set; } = double.PositiveInfinity;
-        public double MaxHeight { get; set; } = double.PositiveInfinity;
         public Style Style { get; set; }
-        public FlowDirection FlowDirection { get; set; }
-        public Cursor Cursor { get; set; }
 
         /// <summary>The names this element's XAML registered, when it is the root of a XAML file or template.</summary>
         internal Dictionary<string, object> NameScope { get; set; }
@@ -338,12 +282,6 @@ namespace System.Windows
         public event RoutedEventHandler Loaded;
         public event RoutedEventHandler Unloaded;
         public event SizeChangedEventHandler SizeChanged;
-        public event EventHandler LayoutUpdated;
-
-        public DependencyObject Parent
-        {
-            get { return VisualParent; }
-        }
 
         public ResourceDictionary Resources
         {
@@ -408,12 +346,6 @@ namespace System.Windows
                     return found;
             }
             return null;
-        }
-
-        public BindingExpressionBase SetBinding(DependencyProperty dp, Binding binding)
-        {
-            var property = GetType().GetProperty(dp.Name);
-            return property == null ? null : AddBinding(property, binding);
         }
 
         internal BindingExpression AddBinding(System.Reflection.PropertyInfo property, Binding binding)
@@ -486,12 +418,6 @@ namespace System.Windows
             if (Unloaded != null)
                 Unloaded(this, new RoutedEventArgs { OriginalSource = this });
         }
-
-        internal void RaiseLayoutUpdated()
-        {
-            if (LayoutUpdated != null)
-                LayoutUpdated(this, EventArgs.Empty);
-        }
     }
 
     public class ResourceDictionary : DependencyObject, IDictionary<object, object>, IDictionary
@@ -532,17 +458,6 @@ namespace System.Windows
 
     public class Style : DependencyObject
     {
-        public Style() { Setters = new List<Setter>(); }
-        public Style(Type targetType) : this() { TargetType = targetType; }
-        public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
-        public List<Setter> Setters { get; private set; }
-    }
-
-    public class Setter : DependencyObject
-    {
-        public string Property { get; set; }
-        public object Value { get; set; }
     }
 
     public class GeneralTransform : DependencyObject

@@ -1,4 +1,4 @@
-// Stand-in for Silverlight's System.Windows.Input (keys, mouse and tap event args, input scopes)
+// Stand-in for Silverlight's System.Windows.Input (keys, tap event args, input scopes)
 // and System.Windows.Ink, which the project's files import.
 using System;
 
@@ -19,28 +19,10 @@ namespace System.Windows.Input
 
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 
-    public class MouseEventArgs : RoutedEventArgs
-    {
-        public Point GetPosition(UIElement relativeTo) { return new Point(); }
-    }
-
-    public delegate void MouseEventHandler(object sender, MouseEventArgs e);
-
-    public class MouseButtonEventArgs : MouseEventArgs
-    {
-        public bool Handled { get; set; }
-    }
-
-    public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
-
     public class GestureEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
         public Point GetPosition(UIElement relativeTo) { return new Point(); }
-    }
-
-    public class Cursor
-    {
     }
 
     public enum InputScopeNameValue { Default = 0, Url = 1, EmailNameOrAddress = 45, Number = 29, Text = 49, Search = 50, TelephoneNumber = 32 }

@@ -126,14 +126,6 @@ namespace System.Windows.Media
     {
     }
 
-    public class CacheMode : DependencyObject
-    {
-    }
-
-    public class Projection : DependencyObject
-    {
-    }
-
     public struct Matrix
     {
         public double M11 { get; set; }

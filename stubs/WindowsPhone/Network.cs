@@ -33,7 +33,6 @@ namespace System.Net
     {
         public static string UrlEncode(string url) { return WebUtility.UrlEncode(url); }
         public static string UrlDecode(string url) { return WebUtility.UrlDecode(url); }
-        public static string HtmlEncode(string html) { return WebUtility.HtmlEncode(html); }
         public static string HtmlDecode(string html) { return WebUtility.HtmlDecode(html); }
     }
 }
@@ -44,6 +43,5 @@ namespace Microsoft.Phone.Notification
     {
         public HttpNotificationChannel(string channelName) { ChannelName = channelName; }
         public string ChannelName { get; private set; }
-        public Uri ChannelUri { get; private set; }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the phone's own controls (Microsoft.Phone.Controls: WebBrowser, Panorama, Pivot)
 // and the phone toolkit's (ListPicker, ContextMenu/MenuItem, GestureService/GestureListener and
-// the gesture event args, PerformanceProgressBar, TiltEffect). They hold their values and raise
+// the gesture event args, PerformanceProgressBar). They hold their values and raise
 // their events; the phone program raises the user's gestures through the Raise methods.
 using System;
 using System.Collections.Generic;
@@ -18,11 +18,6 @@ namespace Microsoft.Phone.Controls
         public bool Cancel { get; set; }
     }
 
-    public class NotifyEventArgs : EventArgs
-    {
-        public string Value { get; internal set; }
-    }
-
     /// <summary>Navigate raises Navigating, then Navigated and LoadCompleted for the uri; nothing is fetched or shown.</summary>
     public class WebBrowser : Control
     {
@@ -30,14 +25,11 @@ namespace Microsoft.Phone.Controls
 
         public Uri Source { get; set; }
         public bool IsScriptEnabled { get; set; }
-        public bool IsGeolocationEnabled { get; set; }
-        public string Base { get; set; }
 
         public event EventHandler<NavigatingEventArgs> Navigating;
         public event EventHandler<NavigationEventArgs> Navigated;
         public event LoadCompletedEventHandler LoadCompleted;
         public event NavigationFailedEventHandler NavigationFailed;
-        public event EventHandler<NotifyEventArgs> ScriptNotify;
 
         public void Navigate(Uri uri)
         {
@@ -87,8 +79,6 @@ namespace Microsoft.Phone.Controls
     {
         public object Title { get; set; }
         public System.Windows.Media.Brush Background { get; set; }
-        public DataTemplate TitleTemplate { get; set; }
-        public DataTemplate HeaderTemplate { get; set; }
 
         public object DefaultItem
         {
@@ -102,14 +92,12 @@ namespace Microsoft.Phone.Controls
     public class PanoramaItem : ContentControl
     {
         public object Header { get; set; }
-        public DataTemplate HeaderTemplate { get; set; }
         public Orientation Orientation { get; set; }
     }
 
     public class Pivot : Selector
     {
         public object Title { get; set; }
-        public DataTemplate HeaderTemplate { get; set; }
 
         internal override bool SelectsFirstItem { get { return true; } }
     }
@@ -119,17 +107,11 @@ namespace Microsoft.Phone.Controls
         public object Header { get; set; }
     }
 
-    public enum ListPickerMode { Normal, Expanded, Full }
-
     /// <summary>A list picker always has a selection once it has items.</summary>
     public class ListPicker : Selector
     {
         public object Header { get; set; }
-        public DataTemplate HeaderTemplate { get; set; }
         public DataTemplate FullModeItemTemplate { get; set; }
-        public object FullModeHeader { get; set; }
-        public ListPickerMode ListPickerMode { get; private set; }
-        public int ItemCountThreshold { get; set; }
 
         internal override bool SelectsFirstItem { get { return true; } }
     }
@@ -137,10 +119,6 @@ namespace Microsoft.Phone.Controls
     public class ContextMenu : ItemsControl
     {
         public bool IsOpen { get; set; }
-        public bool IsZoomEnabled { get; set; }
-        public bool IsFadeEnabled { get; set; }
-        public event RoutedEventHandler Opened;
-        public event RoutedEventHandler Closed;
     }
 
     public static class ContextMenuService
@@ -183,20 +161,13 @@ namespace Microsoft.Phone.Controls
     {
     }
 
-    public static class TiltEffect
-    {
-        private static readonly DependencyProperty IsTiltEnabledProperty = DependencyProperty.RegisterAttached("IsTiltEnabled", typeof(bool), typeof(TiltEffect), null);
-        public static bool GetIsTiltEnabled(DependencyObject source) { return (bool)source.GetValue(IsTiltEnabledProperty); }
-        public static void SetIsTiltEnabled(DependencyObject source, bool value) { source.SetValue(IsTiltEnabledProperty, value); }
-    }
-
     public static class GestureService
     {
         private static readonly DependencyProperty GestureListenerProperty = DependencyProperty.RegisterAttached("GestureListener", typeof(GestureListener), typeof(GestureService), null);
 
         public static GestureListener GetGestureListener(DependencyObject obj)
         {
-            var listener = (GestureListener)obj.GetValue(GestureListenerProperty);
+            var listener = FindGestureListener(obj);
             if (listener == null)
                 SetGestureListener(obj, listener = new GestureListener());
             return listener;
@@ -220,13 +191,10 @@ namespace Microsoft.Phone.Controls
     {
         internal UIElement Element;
 
-        public event EventHandler<GestureEventArgs> Tap;
         public event EventHandler<GestureEventArgs> DoubleTap;
-        public event EventHandler<GestureEventArgs> Hold;
         public event EventHandler<DragStartedGestureEventArgs> DragStarted;
         public event EventHandler<DragDeltaGestureEventArgs> DragDelta;
         public event EventHandler<DragCompletedGestureEventArgs> DragCompleted;
-        public event EventHandler<FlickGestureEventArgs> Flick;
         public event EventHandler<PinchStartedGestureEventArgs> PinchStarted;
         public event EventHandler<PinchGestureEventArgs> PinchDelta;
         public event EventHandler<PinchGestureEventArgs> PinchCompleted;
@@ -242,7 +210,7 @@ namespace Microsoft.Phone.Controls
         public void RaiseDrag(Point from, double dx, double dy)
         {
             if (DragStarted != null)
-                DragStarted(Element, new DragStartedGestureEventArgs(from, Math.Abs(dx) >= Math.Abs(dy) ? Orientation.Horizontal : Orientation.Vertical));
+                DragStarted(Element, new DragStartedGestureEventArgs(from));
             if (DragDelta != null)
                 DragDelta(Element, new DragDeltaGestureEventArgs(new Point(from.X + dx, from.Y + dy), dx, dy));
             if (DragCompleted != null)
@@ -272,7 +240,6 @@ namespace Microsoft.Phone.Controls
         internal GestureEventArgs(Point p1, Point p2) { _p1 = p1; _p2 = p2; }
 
         public bool Handled { get; set; }
-        public object OriginalSource { get; internal set; }
 
         public Point GetPosition(UIElement relativeTo) { return _p1; }
         public Point GetPosition(UIElement relativeTo, int index) { return index == 0 ? _p1 : _p2; }
@@ -280,8 +247,7 @@ namespace Microsoft.Phone.Controls
 
     public class DragStartedGestureEventArgs : GestureEventArgs
     {
-        internal DragStartedGestureEventArgs(Point p, Orientation direction) : base(p, p) { Direction = direction; }
-        public Orientation Direction { get; private set; }
+        internal DragStartedGestureEventArgs(Point p) : base(p, p) { }
     }
 
     public class DragDeltaGestureEventArgs : GestureEventArgs
@@ -289,7 +255,6 @@ namespace Microsoft.Phone.Controls
         internal DragDeltaGestureEventArgs(Point p, double dx, double dy) : base(p, p) { HorizontalChange = dx; VerticalChange = dy; }
         public double HorizontalChange { get; private set; }
         public double VerticalChange { get; private set; }
-        public Orientation Direction { get { return Math.Abs(HorizontalChange) >= Math.Abs(VerticalChange) ? Orientation.Horizontal : Orientation.Vertical; } }
     }
 
     public class DragCompletedGestureEventArgs : GestureEventArgs
@@ -297,34 +262,17 @@ namespace Microsoft.Phone.Controls
         internal DragCompletedGestureEventArgs(Point p, double dx, double dy) : base(p, p) { HorizontalChange = dx; VerticalChange = dy; }
         public double HorizontalChange { get; private set; }
         public double VerticalChange { get; private set; }
-        public double HorizontalVelocity { get; private set; }
-        public double VerticalVelocity { get; private set; }
-    }
-
-    public class FlickGestureEventArgs : GestureEventArgs
-    {
-        internal FlickGestureEventArgs(Point p) : base(p, p) { }
-        public double HorizontalVelocity { get; private set; }
-        public double VerticalVelocity { get; private set; }
-        public double Angle { get; private set; }
-        public Orientation Direction { get; private set; }
     }
 
     public class PinchStartedGestureEventArgs : GestureEventArgs
     {
-        internal PinchStartedGestureEventArgs(Point f1, Point f2) : base(f1, f2)
-        {
-            Distance = Math.Sqrt((f1.X - f2.X) * (f1.X - f2.X) + (f1.Y - f2.Y) * (f1.Y - f2.Y));
-        }
-        public double Distance { get; private set; }
-        public double Angle { get; private set; }
+        internal PinchStartedGestureEventArgs(Point f1, Point f2) : base(f1, f2) { }
     }
 
     public class PinchGestureEventArgs : GestureEventArgs
     {
         internal PinchGestureEventArgs(Point f1, Point f2, double ratio) : base(f1, f2) { DistanceRatio = ratio; }
         public double DistanceRatio { get; private set; }
-        public double TotalAngleDelta { get; private set; }
     }
 }
 

@@ -21,8 +21,6 @@ namespace Microsoft.Phone.Shell
         public bool IsApplicationInstancePreserved { get; private set; }
     }
 
-    public enum IdleDetectionMode { Enabled, Disabled }
-
     /// <summary>The app's lifetime: the phone program raises its events.</summary>
     public class PhoneApplicationService
     {
@@ -34,8 +32,6 @@ namespace Microsoft.Phone.Shell
 
         public static PhoneApplicationService Current { get; private set; }
         public IDictionary<string, object> State { get; private set; }
-        public IdleDetectionMode UserIdleDetectionMode { get; set; }
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
 
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
@@ -69,13 +65,6 @@ namespace Microsoft.Phone.Shell
         event EventHandler Click;
     }
 
-    public interface IApplicationBarIconButton : IApplicationBarMenuItem
-    {
-        Uri IconUri { get; set; }
-    }
-
-    public enum ApplicationBarMode { Default, Minimized }
-
     [ContentProperty("Buttons")]
     public class ApplicationBar : IApplicationBar
     {
@@ -91,7 +80,6 @@ namespace Microsoft.Phone.Shell
         public bool IsVisible { get; set; }
         public bool IsMenuEnabled { get; set; }
         public double Opacity { get; set; }
-        public ApplicationBarMode Mode { get; set; }
         public IList Buttons { get; private set; }
         public IList MenuItems { get; private set; }
     }
@@ -111,7 +99,7 @@ namespace Microsoft.Phone.Shell
         }
     }
 
-    public class ApplicationBarIconButton : ApplicationBarMenuItem, IApplicationBarIconButton
+    public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
         public Uri IconUri { get; set; }
     }
@@ -128,7 +116,6 @@ namespace Microsoft.Phone.Shell
         }
 
         public static void SetIsVisible(DependencyObject element, bool isVisible) { element.SetValue(IsVisibleProperty, isVisible); }
-        public static bool GetIsVisible(DependencyObject element) { return (bool)element.GetValue(IsVisibleProperty); }
     }
 
     public enum UpdateInterval { EveryHour, EveryDay, EveryWeek, EveryMonth }
@@ -139,8 +126,6 @@ namespace Microsoft.Phone.Shell
         public UpdateInterval Interval { get; set; }
         public UpdateRecurrence Recurrence { get; set; }
         public Uri RemoteImageUri { get; set; }
-        public DateTime StartTime { get; set; }
-        public int MaxUpdateCount { get; set; }
 
         public void Start()
         {
@@ -168,7 +153,6 @@ namespace Microsoft.Phone.Tasks
     public class EmailComposeTask : LauncherBase
     {
         public string To { get; set; }
-        public string Cc { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
         public void Show() { Report("email", To, Subject, Body); }
@@ -189,7 +173,6 @@ namespace Microsoft.Phone.Tasks
     }
 
     public enum MarketplaceContentType { Applications = 1, Music = 2 }
-    public enum MarketplaceContentIdentifier { }
 
     public class MarketplaceDetailTask : LauncherBase
     {

@@ -46,13 +46,6 @@ namespace System.IO.IsolatedStorage
         public bool DirectoryExists(string path) { return Directory.Exists(Full(path)); }
         public void CreateDirectory(string dir) { Directory.CreateDirectory(Full(dir)); }
         public void DeleteFile(string file) { File.Delete(Full(file)); }
-        public void DeleteDirectory(string dir) { Directory.Delete(Full(dir)); }
-        public void Remove() { if (Directory.Exists(_root)) Directory.Delete(_root, true); }
-        public long AvailableFreeSpace { get { return long.MaxValue; } }
-        public long Quota { get { return long.MaxValue; } }
-
-        public string[] GetFileNames() { return GetFileNames("*"); }
-        public string[] GetDirectoryNames() { return GetDirectoryNames("*"); }
 
         /// <summary>A pattern such as "ArticleCache\*" lists the names in that folder.</summary>
         public string[] GetFileNames(string searchPattern)
@@ -60,13 +53,6 @@ namespace System.IO.IsolatedStorage
             string folder, pattern;
             Split(searchPattern, out folder, out pattern);
             return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern).Select(Path.GetFileName).ToArray() : new string[0];
-        }
-
-        public string[] GetDirectoryNames(string searchPattern)
-        {
-            string folder, pattern;
-            Split(searchPattern, out folder, out pattern);
-            return Directory.Exists(folder) ? Directory.GetDirectories(folder, pattern).Select(Path.GetFileName).ToArray() : new string[0];
         }
 
         private static void Split(string searchPattern, out string folder, out string pattern)

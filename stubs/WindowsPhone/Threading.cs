@@ -24,15 +24,9 @@ namespace System.Windows.Threading
             return Thread.CurrentThread == _thread;
         }
 
-        public DispatcherOperation BeginInvoke(Action a)
+        public void BeginInvoke(Action a)
         {
             _queue.Add(a);
-            return new DispatcherOperation();
-        }
-
-        public DispatcherOperation BeginInvoke(Delegate d, params object[] args)
-        {
-            return BeginInvoke(() => d.DynamicInvoke(args));
         }
 
         /// <summary>Runs an action on the UI thread and waits for it (used by the phone program and tests).</summary>
@@ -88,10 +82,6 @@ namespace System.Windows.Threading
                 }
             }
         }
-    }
-
-    public class DispatcherOperation
-    {
     }
 
     /// <summary>Makes BackgroundWorker and WCF completions arrive on the UI thread.</summary>

@@ -18,7 +18,7 @@ namespace ZalmeRen.Tests
             using (var app = new AppRun(storage))
             {
                 app.WaitForScreen("Area Man");
-                app.Phone.Read(() => Deployment.Current.Dispatcher.BeginInvoke(() => throw new InvalidOperationException("tC crash")));
+                Deployment.Current.Dispatcher.BeginInvoke(() => throw new InvalidOperationException("tC crash"));
                 app.WaitForPrinted("the app ended");
             }
             Assert.Contains("Application_UnhandledException", File.ReadAllText(crashLog));
