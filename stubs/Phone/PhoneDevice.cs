@@ -20,6 +20,7 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using AmCharts.Windows.QuickCharts;
 
 namespace PhoneStandIn
 {
@@ -261,8 +262,10 @@ namespace PhoneStandIn
         private MessageBoxResult Ask(string text, string caption, MessageBoxButton button)
         {
             Output(string.Format("> message box: {0} | {1} [{2}]", caption, text, button == MessageBoxButton.OKCancel ? "ok/cancel" : "ok"));
-            string answer = (ReadAnswer() ?? "ok").Trim().ToLowerInvariant();
-            return button == MessageBoxButton.OKCancel && answer.StartsWith("c") ? MessageBoxResult.Cancel : MessageBoxResult.OK;
+            string answer;
+            while ((answer = (ReadAnswer() ?? "ok").Trim().ToLowerInvariant()) != "ok" && answer != "cancel")
+                Output("answer ok or cancel");
+            return button == MessageBoxButton.OKCancel && answer == "cancel" ? MessageBoxResult.Cancel : MessageBoxResult.OK;
         }
 
         /// <summary>Waits until the UI thread has had nothing to do for a moment.</summary>
@@ -316,7 +319,7 @@ namespace PhoneStandIn
             return element;
         }
 
-        /// <summary>By name, else by the text it shows: open context menu items, app-bar buttons and menu items, then the page.</summary>
+        /// <summary>By name, else by the text it shows: open context menu items, app-bar buttons and menu items, then the page's buttons, then the rest of the page.</summary>
         private object Find(string nameOrText)
         {
             if (_openMenu != null)
@@ -335,6 +338,7 @@ namespace PhoneStandIn
             }
             var shown = ScreenElements().OfType<FrameworkElement>().Where(IsShown).ToList();
             return (object)shown.FirstOrDefault(e => e.Name == nameOrText)
+                ?? shown.OfType<ButtonBase>().FirstOrDefault(e => Own(e) == "(" + nameOrText + ")")
                 ?? shown.FirstOrDefault(e => Own(e) == nameOrText)
                 ?? FindElement(nameOrText);
         }
@@ -425,7 +429,7 @@ namespace PhoneStandIn
             if (named || !string.IsNullOrEmpty(own))
             {
                 string disabled = element is Control && !((Control)element).IsEnabled ? " (disabled)" : string.Empty;
-                screen.AppendLine(new string(' ', depth * 2) + (named ? fe.Name + ": " : string.Empty) + element.GetType().Name + (string.IsNullOrEmpty(own) ? string.Empty : " " + own) + disabled);
+                screen.AppendLine(new string(' ', depth * 2) + (named ? fe.Name + ": " : string.Empty) + element.GetType().Name + (string.IsNullOrEmpty(own) ? string.Empty : " " + own) + Colour(element) + disabled);
                 depth++;
             }
             var list = element as ItemsControl;
@@ -450,13 +454,40 @@ namespace PhoneStandIn
             if (d is ButtonBase) return "(" + (((ButtonBase)d).Content as string ?? TextOf((ButtonBase)d)) + ")";
             if (d is PanoramaItem) return Convert.ToString(((PanoramaItem)d).Header);
             if (d is PivotItem) return Convert.ToString(((PivotItem)d).Header);
-            if (d is Panorama) return Convert.ToString(((Panorama)d).Title);
+            if (d is Panorama) return ((Panorama)d).Title + (((Panorama)d).SelectedItem is PanoramaItem ? " (in front: " + ((PanoramaItem)((Panorama)d).SelectedItem).Header + ")" : string.Empty);
             if (d is ListPicker) return ((ListPicker)d).Header + ": " + (((ListPicker)d).SelectedIndex >= 0 ? TextOf(((ListPicker)d).Containers[((ListPicker)d).SelectedIndex]) : string.Empty);
             if (d is ProgressBar && ((ProgressBar)d).IsIndeterminate) return "loading...";
             if (d is MediaElement) return "media " + ((MediaElement)d).Source + " " + ((MediaElement)d).CurrentState;
             if (d is WebBrowser) return "browser " + ((WebBrowser)d).Source;
-            if (d is Image && ((Image)d).Source is System.Windows.Media.Imaging.BitmapImage) return "image " + ((System.Windows.Media.Imaging.BitmapImage)((Image)d).Source).UriSource;
+            if (d is Image && ((Image)d).Source is System.Windows.Media.Imaging.BitmapImage) return "image " + ((System.Windows.Media.Imaging.BitmapImage)((Image)d).Source).UriSource + Zoom(((Image)d).RenderTransform as CompositeTransform);
+            if (d is SerialChart) return Bars((SerialChart)d);
             return null;
+        }
+
+        /// <summary>An image's scale and offset, when its transform is not the identity.</summary>
+        private static string Zoom(CompositeTransform t)
+        {
+            if (t == null || t.ScaleX == 1 && t.ScaleY == 1 && t.TranslateX == 0 && t.TranslateY == 0)
+                return string.Empty;
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, " (zoom {0:0.##}, at {1:0.##},{2:0.##})", t.ScaleX, t.TranslateX, t.TranslateY);
+        }
+
+        /// <summary>A chart's bars: each item's category and its graphs' values.</summary>
+        private static string Bars(SerialChart chart)
+        {
+            if (chart.DataSource == null)
+                return null;
+            Func<object, string, object> value = (item, path) => item.GetType().GetProperty(path).GetValue(item);
+            return string.Join(" ", chart.DataSource.Cast<object>().Select(item => "| " + value(item, chart.CategoryValueMemberPath)
+                + string.Concat(chart.Graphs.Select(g => " " + value(item, g.ValueMemberPath)))));
+        }
+
+        /// <summary>The colour of an element drawn with one of the app's resource brushes.</summary>
+        private static string Colour(UIElement e)
+        {
+            Brush brush = e is TextBlock ? ((TextBlock)e).Foreground : e is Control ? ((Control)e).Foreground ?? ((Control)e).Background
+                : e is Panel ? ((Panel)e).Background : e is Border ? ((Border)e).Background : null;
+            return brush is SolidColorBrush && Application.Current.Resources.Values.Contains(brush) ? " " + ((SolidColorBrush)brush).Color : string.Empty;
         }
 
         private static string TextOf(UIElement element)
