@@ -185,10 +185,11 @@ namespace AllaRio.PhoneControls
 
         private void TxtLocation_KeyUp(object sender, KeyEventArgs e)
         {
-            // Text that is not an absolute URI makes the Uri constructor throw here, inside the
-            // key handler.
-            if (e.Key == Key.Enter)
-                _webBrowser.Navigate(new Uri(_txtLocation.Text.Trim(), UriKind.Absolute));
+            // Text that is not an absolute URI is not navigated to, and the browser stays where it
+            // is.
+            Uri location;
+            if (e.Key == Key.Enter && Uri.TryCreate(_txtLocation.Text.Trim(), UriKind.Absolute, out location))
+                _webBrowser.Navigate(location);
         }
 
         private void WebBrowser_Navigated(object sender, NavigationEventArgs e)

@@ -340,16 +340,17 @@ namespace AllaRio.PhoneControls
         {
             base.OnNavigatedTo(e);
             Task task = Task.GetState(this);
-            // The status box is refilled from the task on every arrival, so text typed earlier but
-            // not posted is replaced.
+            // The status box is refilled from the task on every arrival, which holds the text typed
+            // before the page was left.
             _txtStatus.Text = task.PostStatus;
         }
 
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
-            // Saves the task state when leaving, so tokens and post fields are kept across
-            // navigation.
+            // Saves the task state when leaving, so tokens, post fields and the status typed so far
+            // are kept across navigation.
+            Task.GetState(this).PostStatus = _txtStatus.Text;
             Task.ToState(this);
         }
 
@@ -465,8 +466,8 @@ namespace AllaRio.PhoneControls
                 parameters["link"] = task.PostUrl;
                 parameters["picture"] = task.PostImageUrl;
                 // Double quotes in the description are changed to single quotes before sending; a
-                // null description throws here, outside the try.
-                parameters["description"] = task.PostDescription.Replace("\"", "'");
+                // task with no description sends none.
+                parameters["description"] = task.PostDescription == null ? null : task.PostDescription.Replace("\"", "'");
                 parameters["actions"] = new Dictionary<string, object> { { "name", task.PostAppName }, { "link", task.PostAppUrl } };
                 try
                 {

@@ -149,8 +149,8 @@ namespace AllaRio.PhoneControls
 			try
 			{
 				// Deleting a file that is not there throws, and that exception is ignored.
-				IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
-				store.DeleteFile(LittleWatson.filename);
+				using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+					store.DeleteFile(LittleWatson.filename);
 			}
 			catch (Exception ) { }
 		}

@@ -41,6 +41,10 @@ namespace AllaRio.PhoneControls
                     NotifyPropertyChanged("CurrentTime");
                 }); 
             }, null, 500, 100);
+            // The timer runs only while the control is shown: leaving its page stops it, and
+            // coming back to the page starts it again.
+            Loaded += (s, e) => _positionTimer.Change(500, 100);
+            Unloaded += (s, e) => _positionTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
             // The progress fill starts empty and is resized only by UpdateProgressUI.
             this._rectDownloadProgress.Width = 0;

@@ -52,15 +52,23 @@ namespace AllaRio.PhoneControls
 
         public void LoadRemoteAd()
         {
-            this.AdService.GetAdAsync(-1);
+            if (this.AdService != null)
+                this.AdService.GetAdAsync(-1);
         }
 
         private void AdService_GetAdCompleted(object sender, GetAdCompletedEventArgs e)
         {
             if (e.Error == null) // show ad
             {
-                var control = (UserControl)XamlReader.Load(e.Result);
-                this.Content = control;
+                try
+                {
+                    var control = (UserControl)XamlReader.Load(e.Result);
+                    this.Content = control;
+                }
+                catch (Exception)
+                {
+                    // markup that does not load as a user control shows no ad
+                }
             }
         }
     }

@@ -35,6 +35,7 @@ namespace ZalmeRen.Tests
                 string screen = app.Do("type _txtLocation http://mobile.zalmeren.example/news/today.html");
                 Assert.Contains("_txtLocation: TextBox [http://mobile.zalmeren.example/news/today.html]", screen);
                 Assert.Contains("browser http://mobile.zalmeren.example/news/today.html", screen);
+                Assert.Contains("browser http://mobile.zalmeren.example/news/today.html", app.Do("type _txtLocation zalmeren news"));
 
                 app.Phone.Read(() => ((dynamic)app.Phone.Page.FindName("_browserControl")).OverrideBackButton = true);
                 screen = app.Do("back");

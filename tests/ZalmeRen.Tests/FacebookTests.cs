@@ -49,6 +49,16 @@ namespace ZalmeRen.Tests
                 app.WaitForScreen("== /NewsItemPage.xaml ==");
                 Assert.Contains("> facebook post: me/feed | name=tC stale token | message=naps | link= | picture= | description=say 'zzz'", app.Printed);
                 Until(() => Net.Log.Contains("d=tC stale token c=soc-fb-post"));
+
+                task = AppTypes.New(app, "AllaRio.PhoneControls.FacebookPostPage+Task");
+                task.FacebookUserAccessToken = "stale";
+                task.PostTitle = "tC no description";
+                task.PostStatus = "no words";
+                AppTypes.Show(app, task);
+                app.Do("tap share");
+                app.Do("browse https://www.facebook.com/connect/login_success.html#access_token=tC-again");
+                app.WaitForScreen("== /NewsItemPage.xaml ==");
+                Assert.Contains("> facebook post: me/feed | name=tC no description | message=no words | link= | picture= | description=\n", app.Printed + "\n");
             }
         }
     }

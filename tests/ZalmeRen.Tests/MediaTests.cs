@@ -1,5 +1,8 @@
+using System.ComponentModel;
+using System.Threading;
 using System.Windows.Controls;
 using Xunit;
+using static ZalmeRen.Tests.AppModel;
 
 namespace ZalmeRen.Tests
 {
@@ -34,6 +37,16 @@ namespace ZalmeRen.Tests
                 Assert.Equal(0, app.Phone.Read(() => Grid.GetColumn(controls)));
                 app.Do("rotate portrait");
                 Assert.Equal(Orientation.Vertical, app.Phone.Read(() => controls.Orientation));
+
+                // Off its page, the control no longer ticks its position.
+                int ticks = 0;
+                app.Read<int, INotifyPropertyChanged>("_mediaVideo", v => { v.PropertyChanged += (s, e) => Interlocked.Increment(ref ticks); return 0; });
+                Until(() => ticks > 0);
+                app.Do("back");
+                Thread.Sleep(300);
+                int left = ticks;
+                Thread.Sleep(500);
+                Assert.Equal(left, ticks);
             }
         }
     }

@@ -765,7 +765,6 @@ namespace AllaRio.PhoneControls {
         public UIElement GenerateAndPlaceAdControl(UIElement container, bool showAds, AdProvider provider, string publisherId, string adSetId, Uri serviceEndpoint) {
             UIElement adUIElement = null;
 
-            showAds = false;
             if (showAds) {
                 switch (provider) {
                     case AdProvider.AdDuplex:
