@@ -131,12 +131,12 @@ namespace AllaRio.Util
                     this.m_pendingTasks.Add(task);
                 }
 
-            }
-
-            // Call the pool is active.
-            if (this.m_pendingTasks.Count > 0 && this.PoolActive != null)
-            {
-                this.PoolActive(this, EventArgs.Empty);
+                // Call the pool is active, under the lock like PoolEmpty, so the two are raised in
+                // the order the queue changes.
+                if (this.m_pendingTasks.Count > 0 && this.PoolActive != null)
+                {
+                    this.PoolActive(this, EventArgs.Empty);
+                }
             }
 
             RunNextTasks();

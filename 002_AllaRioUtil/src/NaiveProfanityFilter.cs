@@ -58,19 +58,20 @@ namespace AllaRio.Util
                 if (_wordList != null)
                     return;
 
-                _wordList = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+                // The list is kept only once it is read whole, so a failed read is tried again on
+                // the next use.
+                var wordList = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
 
-                // Reads the path from Current rather than from this instance, so a list set on
-                // another instance is not used here.
-                using (Stream stream = Application.GetResourceStream(Current.ProfanityList).Stream)
+                using (Stream stream = Application.GetResourceStream(ProfanityList).Stream)
                 using (StreamReader reader = new StreamReader(stream))
                 {
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        _wordList[line] = line;
+                        wordList[line] = line;
                     }
                 }
+                _wordList = wordList;
             }
         }
 
@@ -139,7 +140,8 @@ namespace AllaRio.Util
                 }
             }
 
-            return outputBuilder.ToString();
+            // Leaves out the space added above.
+            return outputBuilder.ToString(0, outputBuilder.Length - 1);
         }
 
         private System.Uri _profanityList = new System.Uri("/AllaRio.Util;component/profanity.txt", System.UriKind.Relative);

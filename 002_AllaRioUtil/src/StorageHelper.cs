@@ -72,12 +72,16 @@ namespace AllaRio.Util
       try
       {
         IsolatedStorageFile storeFile = IsolatedStorageFile.GetUserStoreForApplication();
-        // FileMode.Create overwrites any existing file.
-        IsolatedStorageFileStream storageStream = storeFile.OpenFile(filename, FileMode.Create);
+        // The object is written to a temporary file, which takes the file's place only once it is
+        // whole, so a failed save leaves the last saved copy as it was.
+        IsolatedStorageFileStream storageStream = storeFile.OpenFile(filename + ".tmp", FileMode.Create);
         textWriter   = new StreamWriter(storageStream);
         var xs = new XmlSerializer(typeof(T));
         xs.Serialize(textWriter, objectToSave);
         textWriter.Close();
+        if (storeFile.FileExists(filename))
+          storeFile.DeleteFile(filename);
+        storeFile.MoveFile(filename + ".tmp", filename);
       }
       catch(Exception)
       {}

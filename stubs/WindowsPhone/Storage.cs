@@ -46,6 +46,7 @@ namespace System.IO.IsolatedStorage
         public bool DirectoryExists(string path) { return Directory.Exists(Full(path)); }
         public void CreateDirectory(string dir) { Directory.CreateDirectory(Full(dir)); }
         public void DeleteFile(string file) { File.Delete(Full(file)); }
+        public void MoveFile(string source, string destination) { File.Move(Full(source), Full(destination)); }
 
         /// <summary>A pattern such as "ArticleCache\*" lists the names in that folder.</summary>
         public string[] GetFileNames(string searchPattern)

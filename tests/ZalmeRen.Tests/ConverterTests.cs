@@ -24,6 +24,7 @@ namespace ZalmeRen.Tests
             Assert.Equal(Visibility.Visible, Convert(new BooleanVisibilityConverter(), false, "False"));
             Assert.Equal(Visibility.Collapsed, Convert(new BooleanVisibilityConverter(), true, "False"));
             Assert.Equal(0.25, Convert(new CollectionVisibilityConverter(), "true", null));
+            Assert.Equal(1.0, Convert(new CollectionVisibilityConverter(), null, null));
             Assert.Equal(true, Convert(new DataLoadingStateToBooleanConverter(), DataLoadingState.LoadInProgress, null));
             Assert.Equal(false, Convert(new DataLoadingStateToBooleanConverter(), "not a state", null));
             Assert.Equal("3 items", Convert(new StringFormatConverter(), 3, "{0} items"));

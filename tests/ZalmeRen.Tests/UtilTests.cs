@@ -15,6 +15,7 @@ namespace ZalmeRen.Tests
         public class Saved
         {
             public string Name;
+            public object Extra;
         }
 
         private class Store : StorageHelper
@@ -53,8 +54,8 @@ namespace ZalmeRen.Tests
         public void NaiveProfanityFilter_masks_listed_words_keeping_the_first_letter()
         {
             var filter = new NaiveProfanityFilter();
-            Assert.Equal("You b@#$%^@, B@#$%^@2! ", filter.SanitizeEx("You bastard, Bastard2!"));
-            Assert.Equal("a classic assessment ", filter.SanitizeEx("a classic assessment"));
+            Assert.Equal("You b@#$%^@, B@#$%^@2!", filter.SanitizeEx("You bastard, Bastard2!"));
+            Assert.Equal("a classic assessment", filter.SanitizeEx("a classic assessment"));
             filter.IsEnabled = false;
             Assert.Equal("You bastard", filter.SanitizeEx("You bastard"));
         }
@@ -99,6 +100,8 @@ namespace ZalmeRen.Tests
         {
             IsolatedStorageFile.Root = AppRun.NewStorage();
             Store.Save(new Saved { Name = "kept" }, "saved.xml");
+            Assert.Equal("kept", Store.Load("saved.xml").Name);
+            Store.Save(new Saved { Name = "not saved", Extra = new Version(1, 0) }, "saved.xml");
             Assert.Equal("kept", Store.Load("saved.xml").Name);
             Assert.Equal("default", Store.Load("missing.xml").Name);
             File.WriteAllText(Path.Combine(IsolatedStorageFile.Root, "corrupt.xml"), "<Saved><Name>");

@@ -6,8 +6,8 @@ namespace AllaRio.Util.ValueConverters
     public class CollectionVisibilityConverter : IValueConverter
     {
         /// <summary>
-        /// A true value dims the element to 0.25 opacity; anything else gives full opacity. The 1
-        /// is boxed as an int, not a double.
+        /// A true value dims the element to 0.25 opacity; anything else gives full opacity. Both
+        /// are doubles, as the Opacity property takes.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -15,7 +15,7 @@ namespace AllaRio.Util.ValueConverters
             {
                 return 0.25;
             }
-            return 1;
+            return 1.0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
