@@ -211,6 +211,9 @@ namespace ZalmeRen
             // Save the task so that returning to this page, or resuming the app, restores the same
             // item.
             PageNavigationTask<Task>.ToState(this);
+            // OnNavigatedTo hooks the item up again on return.
+            if (CurrentNewsItem != null)
+                CurrentNewsItem.PropertyChanged -= CurrentNewsItem_PropertyChanged;
         }
         #endregion
 

@@ -136,7 +136,7 @@ namespace ZalmeRen
                 if (_feedItems != value)
                 {
                     _feedItems = value;
-                    NotifyPropertyChanged("FeedItems");
+                    NotifyPropertyChanged("DataItems");
                 }
             }
         }
@@ -161,10 +161,10 @@ namespace ZalmeRen
         {
             this.UserState = state;
 
-            // Reaching the end of the list, or starting with an index left past it, resets the
-            // index and clears the accumulated text so a new load starts from the first URI with
-            // no leftovers.
-            if (_currentUriIndex >= this.FeedUris.Count)
+            // Reaching the end of the list, starting with an index left past it, or starting after a
+            // failed load resets the index and clears the accumulated text so a new load starts
+            // from the first URI with no leftovers.
+            if (_currentUriIndex >= this.FeedUris.Count || this.LoadingState == DataLoadingState.LoadFailed)
             {
                 _currentUriIndex = 0;
                 _downloadedData = String.Empty;
@@ -206,7 +206,10 @@ namespace ZalmeRen
                             // background thread.
                             App.RootFrame.Dispatcher.BeginInvoke(() =>
                             {
-                                this.FeedUris[0] = response.ResponseUri.ToString().ToLower().Replace(@"http://www.", @"http://mobile.");
+                                // Any scheme and a www or no sub-domain become http://mobile., so the
+                                // recursive call does not probe again.
+                                this.FeedUris[0] = Regex.Replace(response.ResponseUri.ToString().ToLower(), @"^https?://(www\.|mobile\.)?", @"http://mobile.");
+                                response.Close();
                                 // State goes back to Uninitialized so that the recursive call passes the
                                 // idle-at-index-0 check and starts the real download.
                                 this.LoadingState = DataLoadingState.Uninitialized;
@@ -253,10 +256,8 @@ namespace ZalmeRen
                                                      {
                                                          if (e.Exception != null)
                                                          {
-                                                             // A failed download stops the sequence with the
-                                                             // index unchanged and the partial text kept; the
-                                                             // next call resumes from this URI only if the state
-                                                             // check above lets it through.
+                                                             // A failed download stops the sequence; the next
+                                                             // call starts again from the first URI.
                                                              this.LoadingState = DataLoadingState.LoadFailed;
                                                          }
                                                          else
@@ -292,7 +293,8 @@ namespace ZalmeRen
         {
             string argument = e.Argument as string;
 
-            // Empty input leaves e.Result null, so the completed handler sets DataItems to null.
+            // Empty input leaves e.Result null, so the completed handler sets DataItems to an empty
+            // collection.
             if (!String.IsNullOrEmpty(argument))
             {
                 // Uninitialized has no case, which also leaves e.Result null.
@@ -333,8 +335,9 @@ namespace ZalmeRen
             }
             catch (Exception ex)
             {
-                // if the feed cannot be read, then put up the nonetwork view
-                this.LoadingState = DataLoadingState.LoadFailed;
+                // if the feed cannot be read, then the load fails, on the UI thread, where the
+                // completed handler puts up the nonetwork view
+                throw;
             }
 
             return newItems;
@@ -570,8 +573,15 @@ namespace ZalmeRen
         private void bwDownloadData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // The old collection is cleared before it is replaced, so views bound to it empty out
-            // even when the new result is null.
+            // even when the new result is empty.
             this.DataItems.Clear();
+
+            // A parse that threw has no result: the load fails.
+            if (e.Error != null)
+            {
+                this.LoadingState = DataLoadingState.LoadFailed;
+                return;
+            }
 
             switch (this.ClientSourceFormat)
             {
@@ -579,9 +589,9 @@ namespace ZalmeRen
                 case OnionClientSourceFormat.MobileFeed:
                 case OnionClientSourceFormat.MobileArticle:
                 case OnionClientSourceFormat.WebArticle:
-                    // The property setter raises "FeedItems", not "DataItems", so bindings on
-                    // DataItems may not see the swap.
-                    this.DataItems = e.Result as ObservableCollection<NewsItem>;
+                    // An empty result (no text was downloaded) gives an empty collection, never
+                    // null.
+                    this.DataItems = e.Result as ObservableCollection<NewsItem> ?? new ObservableCollection<NewsItem>();
                     break;
             }
 

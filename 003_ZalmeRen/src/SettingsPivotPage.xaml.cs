@@ -70,6 +70,9 @@ namespace ZalmeRen
 				new LiveTileOption { Group = NewsItemGroup.AudioNews },
 				new LiveTileOption { Group = NewsItemGroup.NoLiveTileGroup }
 			};
+			// A second load finds the list from the first still set, which must go before its
+			// items can be cleared.
+			this._cmbLiveTileNewsItemGroup.ItemsSource = null;
 			this._cmbLiveTileNewsItemGroup.Items.Clear();
 			this._cmbLiveTileNewsItemGroup.ItemsSource = liveTileOptions;
 			this._cmbLiveTileNewsItemGroup.SelectedItem = App.UserSettings.LiveTileOption;
@@ -79,6 +82,7 @@ namespace ZalmeRen
 				new LiveTileHeadlineModeOption { Mode = HeadlineMode.Latest },
 				new LiveTileHeadlineModeOption { Mode = HeadlineMode.Random }
 			};
+			this._cmbLiveTileHeadlineMode.ItemsSource = null;
 			this._cmbLiveTileHeadlineMode.Items.Clear();
 			this._cmbLiveTileHeadlineMode.ItemsSource = liveTileHeadlineModeOptions;
 			this._cmbLiveTileHeadlineMode.SelectedItem = App.UserSettings.LiveTileHeadlineModeOption;
@@ -297,7 +301,7 @@ namespace ZalmeRen
 				if (value != _uiName)
 				{
 					_uiName = value;
-					NotifyPropertyChanged("Name");
+					NotifyPropertyChanged("UiName");
 				}
 			}
 		}

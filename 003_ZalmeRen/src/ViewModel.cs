@@ -1271,8 +1271,9 @@ namespace ZalmeRen
                         break;
                 }
 
-                // Create a load state for each item that needs to load article detail.
-                foreach (NewsItem item in collection)
+                // Create a load state for each item that needs to load article detail, walking a
+                // copy, since the UI thread may change the list meanwhile.
+                foreach (NewsItem item in new List<NewsItem>(collection))
                 {
                     // Search placeholder rows have no article URL, so they must not be fetched.
                     if (item.ItemType != NewsItemType.None)

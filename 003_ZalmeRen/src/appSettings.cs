@@ -254,7 +254,7 @@ namespace ZalmeRen
                 if (value != _articleBodyOriginalTextRegex)
                 {
                     _articleBodyOriginalTextRegex = value;
-                    NotifyPropertyChanged("ArticleBodyFilterRegex");
+                    NotifyPropertyChanged("ArticleBodyOriginalTextRegex");
                 }
             }
         }

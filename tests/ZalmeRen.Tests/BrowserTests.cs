@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace ZalmeRen.Tests
@@ -20,6 +23,14 @@ namespace ZalmeRen.Tests
                 Assert.Contains("_webBrowser: WebBrowser browser http://twitter.com/share?", screen);
                 Assert.DoesNotContain("Loading...", screen);
                 Assert.Contains("== /NewsItemPage.xaml ==", app.Do("back"));
+
+                // The article page, shown again, listens to its item once.
+                Assert.Equal(1, app.Phone.Read(() =>
+                {
+                    object item = app.ViewModel().TodaysNewsItems[0];
+                    var changed = (Delegate)item.GetType().GetField("PropertyChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item);
+                    return changed.GetInvocationList().Count(d => d.Method.Name == "CurrentNewsItem_PropertyChanged");
+                }));
             }
         }
 

@@ -36,12 +36,27 @@ namespace ZalmeRen.Tests
 
         private static OnionClient Load(OnionClientSourceFormat format, string url, string title = null)
         {
-            var client = new OnionClient { ClientSourceFormat = format, FeedUris = new List<string> { url } };
+            return Load(new OnionClient { ClientSourceFormat = format, FeedUris = new List<string> { url } }, title);
+        }
+
+        /// <summary>Starts a load on the UI thread and waits for its end there.</summary>
+        private static OnionClient Load(OnionClient client, string title = null)
+        {
             var ended = new ManualResetEventSlim();
-            client.DataLoading += (s, e) => { if (e.LoadingState == DataLoadingState.LoadComplete || e.LoadingState == DataLoadingState.LoadFailed) ended.Set(); };
-            client.DownloadDataAsync(title == null ? null : new LoadNewsItemDetailState { Item = new NewsItem { Title = title, RawArticleUrl = url } });
+            DataLoadingEventHandler end = (s, e) => { if ((e.LoadingState == DataLoadingState.LoadComplete || e.LoadingState == DataLoadingState.LoadFailed) && Deployment.Current.Dispatcher.CheckAccess()) ended.Set(); };
+            client.DataLoading += end;
+            Deployment.Current.Dispatcher.Invoke(() => client.DownloadDataAsync(title == null ? null : new LoadNewsItemDetailState { Item = new NewsItem { Title = title, RawArticleUrl = client.FeedUris[0] } }));
             Assert.True(ended.Wait(TimeSpan.FromSeconds(10)));
+            client.DataLoading -= end;
             return client;
+        }
+
+        private static string Page(string path, string text)
+        {
+            string file = System.IO.Path.Combine(Net.Data, path);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            System.IO.File.WriteAllText(file, text);
+            return "http://" + path;
         }
 
         [Fact]
@@ -71,6 +86,8 @@ namespace ZalmeRen.Tests
             var text = Load(OnionClientSourceFormat.MobileArticle, "http://mobile.zalmeren.example/articles/team-loses.html", "Local Team Loses With Dignity").DataItems[0];
             Assert.Equal("Fans left early to beat the traffic, and the traffic won.", text.BodyParts.Last().Text.Trim());
             Assert.Equal("http://media.newssite.example/images/articles/article-team-loses.jpg", text.ImageUrl);
+            string bare = Page("zalmeren.example/articles/team-loses.html", "the site without www");
+            Assert.Equal(text.BodyParts.Last().Text, Load(OnionClientSourceFormat.MobileArticle, bare, "Local Team Loses With Dignity").DataItems[0].BodyParts.Last().Text);
 
             var review = Load(OnionClientSourceFormat.MobileArticle, "http://mobile.zalmeren.example/articles/the-week-in-review.html", "The Week In Review").DataItems[0];
             Assert.Equal(new[] { "Crossword finished, town stunned", "Council naps, budget waits", "Team loses, dignity intact" }, review.BodyParts.Select(p => p.Text));
@@ -83,6 +100,21 @@ namespace ZalmeRen.Tests
             Assert.Equal(DataLoadingState.LoadFailed, Load(OnionClientSourceFormat.MobileFeed, "http://mobile.zalmeren.example/news/missing.html").LoadingState);
             Assert.Equal(DataLoadingState.LoadFailed, Load(OnionClientSourceFormat.MobileArticle, "http://www.zalmeren.example/articles/missing.html", "Missing").LoadingState);
             Until(() => Net.Log.Contains("failed to get mobile URL"));
+
+            Assert.Equal(DataLoadingState.LoadFailed, Load(OnionClientSourceFormat.Atom, "http://mobile.zalmeren.example/news/today.html").LoadingState);
+            string undated = Page("mobile.zalmeren.example/news/undated.html", "<li id=\"article_1\"><p class=\"title\"><a href=\"http://www.zalmeren.example/\">Undated</a></p><span class=\"type\">news</span> <span class=\"date\">someday</span></li>");
+            Assert.Equal(DataLoadingState.LoadFailed, Load(OnionClientSourceFormat.MobileFeed, undated).LoadingState);
+            var empty = Load(OnionClientSourceFormat.MobileFeed, Page("mobile.zalmeren.example/news/empty.html", ""));
+            Assert.Equal(DataLoadingState.LoadComplete, empty.LoadingState);
+            Assert.Empty(empty.DataItems);
+
+            var two = new OnionClient { ClientSourceFormat = OnionClientSourceFormat.MobileFeed, FeedUris = new List<string> { "http://mobile.zalmeren.example/news/today.html", "http://mobile.zalmeren.example/news/missing.html" } };
+            Assert.Equal(DataLoadingState.LoadFailed, Load(two).LoadingState);
+            two.FeedUris[1] = "http://mobile.zalmeren.example/news/sports.html";
+            var changed = new List<string>();
+            two.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            Assert.Equal(6, Load(two).DataItems.Count);
+            Assert.Contains("DataItems", changed);
 
             PropertyInfo monitor = typeof(App).GetProperty("NetworkMonitor");
             object ready = monitor.GetValue(null);
