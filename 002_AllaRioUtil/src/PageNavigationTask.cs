@@ -37,7 +37,7 @@ namespace AllaRio.Util
 
         public static void RetrieveFromState(PhoneApplicationPage page)
         {
-            _current = (PageNavigationTask<T>)(T)page.State.GetValueOrDefault("PersistedPageTask", default(T));
+            _current = (T)page.State.GetValueOrDefault("PersistedPageTask", default(T));
         }
 
         /// <summary>
