@@ -41,8 +41,7 @@ namespace AllaRio.Util
       {
         // bool.Parse takes "true" or "false" in any case. Anything else, including null, falls
         // back to the integer check, so "1" and 1 give true and "2" gives false.
-        bool converted = bool.Parse(o.ToString());
-        return converted;
+        return bool.Parse(o.ToString());
       }
       catch (Exception)
       {
@@ -62,8 +61,7 @@ namespace AllaRio.Util
     {
       try
       {
-        double converted = double.Parse(o.ToString(), NumberStyles.Any);
-        return converted;
+        return double.Parse(o.ToString(), NumberStyles.Any);
       }
       catch (Exception)
       {
@@ -83,8 +81,7 @@ namespace AllaRio.Util
         // A fresh NumberFormatInfo makes string parsing independent of the current culture.
         // Strings with a decimal part, such as "1.5", and values outside the int range return 0.
         // Floating-point values are rounded to even, so 2.5 gives 2.
-        int converted = Convert.ToInt32(o, new NumberFormatInfo());
-        return converted;
+        return Convert.ToInt32(o, new NumberFormatInfo());
       }
       catch (Exception)
       {
@@ -102,8 +99,7 @@ namespace AllaRio.Util
       try
       {
         // Same rules as SafeToInt32, applied to the long range.
-        long converted = Convert.ToInt64(o, new NumberFormatInfo());
-        return converted;
+        return Convert.ToInt64(o, new NumberFormatInfo());
       }
       catch (Exception)
       {
@@ -121,8 +117,7 @@ namespace AllaRio.Util
       try
       {
         // Convert.ToString returns an empty string for null.
-        string converted = Convert.ToString(o);
-        return converted;
+        return Convert.ToString(o);
       }
       catch (Exception)
       {
