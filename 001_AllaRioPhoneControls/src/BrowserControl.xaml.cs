@@ -49,7 +49,7 @@ namespace AllaRio.PhoneControls
         }
         #endregion Constructors
 
-        #region Public Propstyles (3)
+        #region Public Properties (3)
 
         /// <summary>
         /// Gets or sets a value indicating whether to override the back button.
@@ -112,7 +112,7 @@ namespace AllaRio.PhoneControls
                 return _htmlcontent;
             }
         }
-        #endregion Public Propstyles
+        #endregion Public Properties
 
         #region Events (1)
         #region Navigated
