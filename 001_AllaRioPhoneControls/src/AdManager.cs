@@ -38,18 +38,16 @@ namespace AllaRio.PhoneControls {
             if (AllaRio.Util.NetworkMonitor.Current.IsNetworkReady()) {
                 lock (_lock) {
                     foreach (var adUIElement in _activeAds) {
-                        {
-                            var msAd = adUIElement as global::Microsoft.Advertising.Mobile.UI.AdControl;
-                            if (msAd != null && !msAd.RotationEnabled) {
-                                try {
-                                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => {
-                                        try {
-                                            msAd.RequestNextAd();
-                                        } catch (Exception) {
-                                        }
-                                    });
-                                } catch (Exception) {
-                                }
+                        var msAd = adUIElement as global::Microsoft.Advertising.Mobile.UI.AdControl;
+                        if (msAd != null && !msAd.RotationEnabled) {
+                            try {
+                                System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => {
+                                    try {
+                                        msAd.RequestNextAd();
+                                    } catch (Exception) {
+                                    }
+                                });
+                            } catch (Exception) {
                             }
                         }
                     }
@@ -100,35 +98,27 @@ namespace AllaRio.PhoneControls {
                         break;
                 }
             }
-            {
-                var pnl = container as global::System.Windows.Controls.StackPanel;
-                {
-                    {
-                        {
-                            if (pnl != null) {
-                                if (adUIElement != null) {
-                                    UnloadAllAds(pnl);
-                                    pnl.Children.Add(adUIElement);
-                                    pnl.Unloaded += new RoutedEventHandler(pnl_Unloaded);
-                                    lock (_lock) {
-                                        _activeAds.Add(adUIElement);
-                                    }
-                                } else {
-                                    pnl.Height = 0;
-                                    pnl.Visibility = global::System.Windows.Visibility.Collapsed;
-                                    try {
-                                        var row = global::System.Windows.Controls.Grid.GetRow(pnl);
-                                        var grdParent = Util.Util.FindParentOfType<global::System.Windows.Controls.Grid>(pnl);
-                                        grdParent.RowDefinitions[row].Height = new global::System.Windows.GridLength(0);
-                                    } catch {
-                                    }
-                                }
-                            }
-                            return adUIElement;
-                        }
+            var pnl = container as global::System.Windows.Controls.StackPanel;
+            if (pnl != null) {
+                if (adUIElement != null) {
+                    UnloadAllAds(pnl);
+                    pnl.Children.Add(adUIElement);
+                    pnl.Unloaded += new RoutedEventHandler(pnl_Unloaded);
+                    lock (_lock) {
+                        _activeAds.Add(adUIElement);
+                    }
+                } else {
+                    pnl.Height = 0;
+                    pnl.Visibility = global::System.Windows.Visibility.Collapsed;
+                    try {
+                        var row = global::System.Windows.Controls.Grid.GetRow(pnl);
+                        var grdParent = Util.Util.FindParentOfType<global::System.Windows.Controls.Grid>(pnl);
+                        grdParent.RowDefinitions[row].Height = new global::System.Windows.GridLength(0);
+                    } catch {
                     }
                 }
             }
+            return adUIElement;
         }
 
         void pnl_Unloaded(object sender, RoutedEventArgs e) {
