@@ -65,11 +65,11 @@ namespace AllaRio.PhoneControls {
             var button = AssociatedObject;
             if (button != null) {
                 try {
-                    var marketplaceManufacturerTask = new global::Microsoft.Phone.Tasks.MarketplaceDetailTask {
+                    var marketplaceDetailTask = new global::Microsoft.Phone.Tasks.MarketplaceDetailTask {
                         ContentType = global::Microsoft.Phone.Tasks.MarketplaceContentType.Applications,
                         ContentIdentifier = new Guid(this.AppId).ToString()
                     };
-                    marketplaceManufacturerTask.Show();
+                    marketplaceDetailTask.Show();
                 } catch (System.InvalidOperationException) {
                 } catch (Exception ex) {
                     System.Diagnostics.Debug.WriteLine(ex.Message);
