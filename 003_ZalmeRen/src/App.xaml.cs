@@ -121,7 +121,7 @@ namespace ZalmeRen
             ViewModel.UpdateAppSettingsAsync();
 
             // Create the tile schedule
-            Util.CreateTileSchedule(RedirectHelper.Current.GetRedirectUrl("00037", null, new string[] { UserSettings.LiveTileOption.Group.ToString(), UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), ViewModel.UserId, ViewModel.ApplicationVersion }, null));
+            Util.CreateTileSchedule(RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.LiveTileProviderWithModeAndTracker, null, new string[] { UserSettings.LiveTileOption.Group.ToString(), UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), ViewModel.UserId, ViewModel.ApplicationVersion }, null));
 
             // FirstRunDate still at DateTime.MinValue means the app has never recorded a run. That
             // is why "user-new" is logged at most once per install.
@@ -161,7 +161,7 @@ namespace ZalmeRen
                     ViewModel.BackgroundLoadNewsItemDetail(NewsItemGroup.PopularNews);
                 }
                 // Create the tile schedule
-                Util.CreateTileSchedule(RedirectHelper.Current.GetRedirectUrl("00037", null, new string[] { UserSettings.LiveTileOption.Group.ToString(), UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), ViewModel.UserId, ViewModel.ApplicationVersion }, null));
+                Util.CreateTileSchedule(RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.LiveTileProviderWithModeAndTracker, null, new string[] { UserSettings.LiveTileOption.Group.ToString(), UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), ViewModel.UserId, ViewModel.ApplicationVersion }, null));
 
                 // Update accent
                 UserSettings.CustomAccentColor = UserSettings.CustomAccentColor;

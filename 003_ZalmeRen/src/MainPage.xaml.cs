@@ -756,7 +756,7 @@ namespace ZalmeRen
                     AppName = App.ViewModel.ApplicationName,
                     PageName = "what's new?",
                     FeedUri = new Uri(RedirectHelper.Current.GetRedirectUrl(
-                            "00014",
+                            RedirectId.Onion.AppUpdatesRssFeed,
                             null,
                             null,
                             null),
@@ -835,7 +835,7 @@ namespace ZalmeRen
                 var web = new WebBrowserTask()
                 {
                     URL = RedirectHelper.Current.GetRedirectUrl(
-                        "00015",
+                        RedirectId.Onion.OnionHomePage,
                         null,
                         null,
                         null),

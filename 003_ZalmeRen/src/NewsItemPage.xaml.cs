@@ -601,13 +601,13 @@ namespace ZalmeRen
                 PostUrl = CurrentNewsItem.RawArticleUrl, 
 
                 PostImageUrl = (!string.IsNullOrWhiteSpace(CurrentNewsItem.ImageUrl)) ?
-                    CurrentNewsItem.ImageUrl : RedirectHelper.Current.GetRedirectUrl("00053"),
+                    CurrentNewsItem.ImageUrl : RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.ZalmeRenOfficialLogoJpg),
 
                 // app content (short description)
                 PostAppName = "About zalmeRen app",                
 
                 // app explore (learn more)
-                PostAppUrl = RedirectHelper.Current.GetRedirectUrl("00025"),
+                PostAppUrl = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.CalriVexOnionHomePage),
                 
                 PostSuccessful = false
             };

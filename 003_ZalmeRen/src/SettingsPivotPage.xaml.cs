@@ -132,7 +132,7 @@ namespace ZalmeRen
 			if (cmbLiveTileNewsItemGroupSelectedItem != null)
 			{
 				App.UserSettings.LiveTileOption = cmbLiveTileNewsItemGroupSelectedItem;
-				AllaRio.Util.Util.CreateTileSchedule(AllaRio.Util.RedirectHelper.Current.GetRedirectUrl("00037", null, new string[] { App.UserSettings.LiveTileOption.Group.ToString(), App.UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), App.ViewModel.UserId, App.ViewModel.ApplicationVersion }, null));
+				AllaRio.Util.Util.CreateTileSchedule(AllaRio.Util.RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.LiveTileProviderWithModeAndTracker, null, new string[] { App.UserSettings.LiveTileOption.Group.ToString(), App.UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), App.ViewModel.UserId, App.ViewModel.ApplicationVersion }, null));
 
 				this._cmbLiveTileHeadlineMode.Visibility = (cmbLiveTileNewsItemGroupSelectedItem.Group == NewsItemGroup.Uninitialized || cmbLiveTileNewsItemGroupSelectedItem.Group == NewsItemGroup.NoLiveTileGroup) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
 			}
@@ -146,7 +146,7 @@ namespace ZalmeRen
 			if (cmbLiveTileHeadlineModeSelectedItem != null)
 			{
 				App.UserSettings.LiveTileHeadlineModeOption = cmbLiveTileHeadlineModeSelectedItem;
-				AllaRio.Util.Util.CreateTileSchedule(AllaRio.Util.RedirectHelper.Current.GetRedirectUrl("00037", null, new string[] { App.UserSettings.LiveTileOption.Group.ToString(), App.UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), App.ViewModel.UserId, App.ViewModel.ApplicationVersion }, null));
+				AllaRio.Util.Util.CreateTileSchedule(AllaRio.Util.RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.LiveTileProviderWithModeAndTracker, null, new string[] { App.UserSettings.LiveTileOption.Group.ToString(), App.UserSettings.LiveTileHeadlineModeOption.Mode.ToString(), App.ViewModel.UserId, App.ViewModel.ApplicationVersion }, null));
 			}
 		}
 

@@ -886,7 +886,7 @@ namespace ZalmeRen
             }
 
             // Re-set the uri each time in case the app setting has changed.
-            string todayFeedUri = RedirectHelper.Current.GetRedirectUrl("00023", null, null, null);
+            string todayFeedUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionDailyPage, null, null, null);
             OnionClient todaysClient = new OnionClient()
             {
                 ClientSourceFormat = OnionClientSourceFormat.MobileFeed,
@@ -949,7 +949,7 @@ namespace ZalmeRen
             }
 
             // Re-set the uri each time in case the app setting has changed.
-            string sportsFeedUri = RedirectHelper.Current.GetRedirectUrl("00024", null, null, null);
+            string sportsFeedUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionSportsPage, null, null, null);
             OnionClient sportsClient = new OnionClient()
             {
                 ClientSourceFormat = OnionClientSourceFormat.MobileFeed,
@@ -1003,7 +1003,7 @@ namespace ZalmeRen
                 return;
 
             // Re-set the uri each time in case the app setting has changed.
-            string searchFeedUri = RedirectHelper.Current.GetRedirectUrl("00031", null, new string[] { searchTerms.Trim(), page.ToString() }, null);
+            string searchFeedUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionSearchPageNumbered, null, new string[] { searchTerms.Trim(), page.ToString() }, null);
             OnionClient searchClient = new OnionClient()
             {
                 ClientSourceFormat = OnionClientSourceFormat.MobileFeed,
@@ -1071,8 +1071,8 @@ namespace ZalmeRen
             }
 
             // Re-set the uri each time in case the app setting has changed.
-            string videoFeedUri = RedirectHelper.Current.GetRedirectUrl("00019", null, null, null);
-            string videoEntryBaseUri = RedirectHelper.Current.GetRedirectUrl("00028", null, null, null);
+            string videoFeedUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionVideoPage, null, null, null);
+            string videoEntryBaseUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionVideoPage2, null, null, null);
             OnionClient videoClient = new OnionClient()
             {
                 ClientSourceFormat = OnionClientSourceFormat.MobileFeed,
@@ -1128,7 +1128,7 @@ namespace ZalmeRen
             }
 
             // Re-set the uri each time in case the app setting has changed.
-            string audioFeedUri = RedirectHelper.Current.GetRedirectUrl("00021", null, null, null);
+            string audioFeedUri = RedirectHelper.Current.GetRedirectUrl(RedirectId.Onion.OnionAudioFeed, null, null, null);
             OnionClient audioClient = new OnionClient()
             {
                 ClientSourceFormat = OnionClientSourceFormat.Atom,
