@@ -165,7 +165,7 @@ namespace ZalmeRen
             // only the configured ad is placed.
             if (_internalAdDisplayComplete == true)
             {
-                int index = 0;
+                int index = (int)ApplicationPagesWithAds.MainPage;
                 App.AdManager.GenerateAndPlaceAdControl(_pnlAds,
                     App.AppSettings.ShowAds,
                     App.AppSettings.GetAdProvider(index),
@@ -175,7 +175,7 @@ namespace ZalmeRen
             }
             else
             {
-                int index = 0;
+                int index = (int)ApplicationPagesWithAds.MainPage;
                 App.AdManager.GenerateAndPlaceAdControl(_pnlAds,
                     App.AppSettings.ShowAds,
                     App.AppSettings.GetAdProvider(index),
@@ -217,7 +217,7 @@ namespace ZalmeRen
                             // another tick.
                             adTimer.Stop();
 
-                            index = 0;
+                            index = (int)ApplicationPagesWithAds.MainPage;
                             App.AdManager.GenerateAndPlaceAdControl(_pnlAds,
                                 App.AppSettings.ShowAds,
                                 App.AppSettings.GetAdProvider(index),

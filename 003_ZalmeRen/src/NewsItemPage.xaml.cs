@@ -96,7 +96,7 @@ namespace ZalmeRen
             this.DataContext = App.ViewModel;
 
             // load one ad control (not to be replaced with new adunits):
-            int i = 1;
+            int i = (int)ApplicationPagesWithAds.NewsItemPage;
             App.AdManager.GenerateAndPlaceAdControl(_pnlAds, App.AppSettings.ShowAds, App.AppSettings.GetAdProvider(i), App.AppSettings.AdPublisherIdList[i], App.AppSettings.AdSetIdList[i], new Uri("http://www.appmaker.example/news/adservice.asmx"));
 
             
