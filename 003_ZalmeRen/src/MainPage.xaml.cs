@@ -421,10 +421,9 @@ namespace ZalmeRen
                 // A negative index is not used.
                 if (_panorama != null && defaultPanoramaItemIndex >= 0)
                 {
-                    WaitCallback wcb = null;
                     // DefaultItem is assigned on a later dispatcher pass rather than during
                     // navigation, which also overrides any live tile start item set above.
-                    ThreadPool.QueueUserWorkItem(wcb = delegate(object x)
+                    ThreadPool.QueueUserWorkItem(delegate(object x)
                     {
                         this.Dispatcher.BeginInvoke(delegate
                         {

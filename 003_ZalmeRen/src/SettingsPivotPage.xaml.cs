@@ -49,9 +49,8 @@ namespace ZalmeRen
 
             if (App.AppSettings.ShowAds)
                 {
-                    AdProvider OnionAd = App.AppSettings.GetAdProvider((int)ApplicationPagesWithAds.SettingsPage);
                     App.AdManager.GenerateAndPlaceAdControl(this._pnlAds, App.AppSettings.ShowAds,
-                       OnionAd,
+                       App.AppSettings.GetAdProvider((int)ApplicationPagesWithAds.SettingsPage),
                        App.AppSettings.AdPublisherIdList[(int)ApplicationPagesWithAds.SettingsPage],
                        App.AppSettings.AdSetIdList[(int)ApplicationPagesWithAds.SettingsPage],
                        new Uri("http://www.service.example/service/adservice.asmx"));

@@ -697,8 +697,7 @@ namespace ZalmeRen
                 string imgUriString = (AllaRio.Util.Util.LightThemeEnabled) ?
                     "/Images/light/newspaper.airplane.jpg" :
                     "/Images/dark/newspaper.airplane.jpg";
-                ImageBrush ib = new ImageBrush() { ImageSource = new BitmapImage(new Uri(imgUriString, UriKind.Relative)) };
-                return ib;
+                return new ImageBrush() { ImageSource = new BitmapImage(new Uri(imgUriString, UriKind.Relative)) };
             }
         }
 
