@@ -878,9 +878,9 @@ namespace ZalmeRen
         {
             if (App.UserSettings.ShowCategoryToday == false)
             {
-                LoadNewsItemListState ui = state as LoadNewsItemListState;
-                if (ui != null)
-                    ui.Token.Dispose();
+                LoadNewsItemListState listState = state as LoadNewsItemListState;
+                if (listState != null)
+                    listState.Token.Dispose();
                 return;
             }
 
@@ -941,9 +941,9 @@ namespace ZalmeRen
         {
             if (App.UserSettings.ShowCategorySports == false)
             {
-                LoadNewsItemListState ui = state as LoadNewsItemListState;
-                if (ui != null)
-                    ui.Token.Dispose();
+                LoadNewsItemListState listState = state as LoadNewsItemListState;
+                if (listState != null)
+                    listState.Token.Dispose();
                 return;
             }
 
@@ -1063,9 +1063,9 @@ namespace ZalmeRen
         {
             if (App.UserSettings.ShowCategoryVideo == false)
             {
-                LoadNewsItemListState ui = state as LoadNewsItemListState;
-                if (ui != null)
-                    ui.Token.Dispose();
+                LoadNewsItemListState listState = state as LoadNewsItemListState;
+                if (listState != null)
+                    listState.Token.Dispose();
                 return;
             }
 
@@ -1120,9 +1120,9 @@ namespace ZalmeRen
         {
             if (App.UserSettings.ShowCategoryAudio == false)
             {
-                LoadNewsItemListState ui = state as LoadNewsItemListState;
-                if (ui != null)
-                    ui.Token.Dispose();
+                LoadNewsItemListState listState = state as LoadNewsItemListState;
+                if (listState != null)
+                    listState.Token.Dispose();
                 return;
             }
 
