@@ -291,7 +291,7 @@ namespace ZalmeRen
                 Version external;
                 try
                 {
-                    external = new Version(CurrentVersionInfo["App"].ToString());
+                    external = new Version(CurrentVersionInfo["App"]);
                 }
                 catch
                 {
