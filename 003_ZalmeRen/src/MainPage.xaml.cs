@@ -59,23 +59,23 @@ namespace ZalmeRen
                     // timer runs at a time.
                     if (App.UserSettings.BackgroundDownloadMessageShownCount < 5 && _bgDownloadTimer == null)
                     {
-                        int _firstTickInterval = 3;
-                        int _secondTickInterval = 5;
-                        int _thirdTickInterval = 4;
+                        int firstTickInterval = 3;
+                        int secondTickInterval = 5;
+                        int thirdTickInterval = 4;
 
                         // The interval doubles as the timer's state: 3 s means "first tick
                         // pending", 5 s "second tick pending", 4 s "last tick pending". The three
                         // values must stay distinct or the branches below cannot tell the stages
                         // apart.
-                        _bgDownloadTimer = new DispatcherTimer() { Interval = TimeSpan.FromSeconds(_firstTickInterval) };
+                        _bgDownloadTimer = new DispatcherTimer() { Interval = TimeSpan.FromSeconds(firstTickInterval) };
                         // Worst case the banner appears 3 s after downloads start and is hidden 5
                         // + 4 = 9 s later, or after 5 s if the work has finished by the second
                         // tick.
                         _bgDownloadTimer.Tick += (s, args) =>
                         {
-                            if (_bgDownloadTimer.Interval == TimeSpan.FromSeconds(_firstTickInterval))
+                            if (_bgDownloadTimer.Interval == TimeSpan.FromSeconds(firstTickInterval))
                             {
-                                _bgDownloadTimer.Interval = TimeSpan.FromSeconds(_secondTickInterval);
+                                _bgDownloadTimer.Interval = TimeSpan.FromSeconds(secondTickInterval);
 
                                 // The banner is shown only if the work is still running and it is
                                 // not already visible; each showing counts toward the limit of 5
@@ -93,13 +93,13 @@ namespace ZalmeRen
                                     _bgDownloadTimer = null;
                                 }
                             }
-                            else if (_bgDownloadTimer.Interval == TimeSpan.FromSeconds(_secondTickInterval))
+                            else if (_bgDownloadTimer.Interval == TimeSpan.FromSeconds(secondTickInterval))
                             {
                                 // If downloads are still running, the banner stays up for one more
                                 // 4 s tick.
                                 if (App.ViewModel.BackgroundThreadPoolWorking == true)
                                 {
-                                    _bgDownloadTimer.Interval = TimeSpan.FromSeconds(_thirdTickInterval);
+                                    _bgDownloadTimer.Interval = TimeSpan.FromSeconds(thirdTickInterval);
                                 }
                                 else
                                 {
@@ -185,12 +185,12 @@ namespace ZalmeRen
 
                 // Same interval-as-state trick: 1 s means the first tick, after which the interval
                 // becomes 20 s for the second.
-                int _firstTickInterval = 1;
-                DispatcherTimer adTimer = new DispatcherTimer() { Interval = TimeSpan.FromSeconds(_firstTickInterval) };
+                int firstTickInterval = 1;
+                DispatcherTimer adTimer = new DispatcherTimer() { Interval = TimeSpan.FromSeconds(firstTickInterval) };
 
                 adTimer.Tick += (tSender, tArgs) =>
                 {
-                    if (adTimer.Interval == TimeSpan.FromSeconds(_firstTickInterval))
+                    if (adTimer.Interval == TimeSpan.FromSeconds(firstTickInterval))
                     {
                         try
                         {
