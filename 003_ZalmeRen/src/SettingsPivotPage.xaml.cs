@@ -1,7 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-#if !SILVERLIGHT3
-#endif
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
