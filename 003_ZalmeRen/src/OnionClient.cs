@@ -525,15 +525,13 @@ namespace ZalmeRen
                 bodyParts.Add(bodyPart);
             }
 
+            NewsItem newsItem = new NewsItem()
             {
-                NewsItem newsItem = new NewsItem()
-                {
-                    BodyParts = bodyParts,
-                    ItemType = NewsItemType.TextOrImage
-                };
+                BodyParts = bodyParts,
+                ItemType = NewsItemType.TextOrImage
+            };
 
-                newItems.Add(newsItem);
-            }
+            newItems.Add(newsItem);
 
             return newItems;
         }

@@ -1427,16 +1427,14 @@ namespace ZalmeRen
                     }
                 }
             }
+            // Only forced (user-requested) loads drive ArticleDetailsLoadingState, so
+            // background prefetches never show the article loading indicator.
+            if (state.Force)
             {
-                // Only forced (user-requested) loads drive ArticleDetailsLoadingState, so
-                // background prefetches never show the article loading indicator.
-                if (state.Force)
+                App.RootFrame.Dispatcher.BeginInvoke(() =>
                 {
-                    App.RootFrame.Dispatcher.BeginInvoke(() =>
-                    {
-                        ArticleDetailsLoadingState = e.LoadingState;
-                    });
-                }
+                    ArticleDetailsLoadingState = e.LoadingState;
+                });
             }
 
             // Check for complete state.
@@ -1496,56 +1494,54 @@ namespace ZalmeRen
         /// </summary>
         private void OnionService_GetAppSettingsCompleted(object sender, GetAppSettingsCompletedEventArgs e)
         {
+            // Check errors.
+            if (e.Error != null)
             {
-                // Check errors.
-                if (e.Error != null)
+                App.ViewModel.LogUsageToService(null, string.Format("UpdateAppSettingsAsync | response exception - {0}", e.Error.Message));
+            }
+            else // No error.
+            {
+                // Create serializer
+                try
                 {
-                    App.ViewModel.LogUsageToService(null, string.Format("UpdateAppSettingsAsync | response exception - {0}", e.Error.Message));
-                }
-                else // No error.
-                {
-                    // Create serializer
-                    try
+                    AppSettings settings = null;
+                    var stringreader = new StringReader(e.Result);
+                    var serializer = new XmlSerializer(typeof(AppSettings));
+                    settings = (AppSettings)serializer.Deserialize(stringreader);
+                    stringreader.Close();
+
+                    if (settings != null)
                     {
-                        AppSettings settings = null;
-                        var stringreader = new StringReader(e.Result);
-                        var serializer = new XmlSerializer(typeof(AppSettings));
-                        settings = (AppSettings)serializer.Deserialize(stringreader);
-                        stringreader.Close();
-
-                        if (settings != null)
+                        Version thisVersion = null;
+                        try
                         {
-                            Version thisVersion = null;
-                            try
-                            {
-                                thisVersion = new Version(App.AppSettings.Version);
-                            }
-                            catch
-                            {
-                                thisVersion = new Version(0, 0, 0, 0);
-                            }
+                            thisVersion = new Version(App.AppSettings.Version);
+                        }
+                        catch
+                        {
+                            thisVersion = new Version(0, 0, 0, 0);
+                        }
 
-                            Version newVersion = null;
-                            try
-                            {
-                                newVersion = new Version(settings.Version);
-                            }
-                            catch
-                            {
-                                newVersion = new Version(0, 0, 0, 0);
-                            }
+                        Version newVersion = null;
+                        try
+                        {
+                            newVersion = new Version(settings.Version);
+                        }
+                        catch
+                        {
+                            newVersion = new Version(0, 0, 0, 0);
+                        }
 
-                            if (thisVersion <= newVersion)
-                            {
-                                App.AppSettings = settings;
-                                App.ViewModel.LogUsageToService(null, "UpdateAppSettingsAsync | complete");
-                            }
+                        if (thisVersion <= newVersion)
+                        {
+                            App.AppSettings = settings;
+                            App.ViewModel.LogUsageToService(null, "UpdateAppSettingsAsync | complete");
                         }
                     }
-                    catch (Exception ex)
-                    {
-                        App.ViewModel.LogUsageToService(null, string.Format("UpdateAppSettingsAsync | serialization exception - {0}", ex.Message));
-                    }
+                }
+                catch (Exception ex)
+                {
+                    App.ViewModel.LogUsageToService(null, string.Format("UpdateAppSettingsAsync | serialization exception - {0}", ex.Message));
                 }
             }
         }
