@@ -321,23 +321,15 @@ namespace ZalmeRen
             IEnumerable<SyndicationItem> feedItems = new List<SyndicationItem>();
             ObservableCollection<NewsItem> newItems = new ObservableCollection<NewsItem>();
 
-            try
+            // if the feed cannot be read, the exception fails the load, on the UI thread, where the
+            // completed handler puts up the nonetwork view
+            XmlReader reader = XmlReader.Create(new StringReader(data));
+            SyndicationFeed feed = SyndicationFeed.Load(reader);
+            feedItems = feed.Items;
+            foreach (SyndicationItem item in feedItems)
             {
-                XmlReader reader = XmlReader.Create(new StringReader(data));
-                SyndicationFeed feed = SyndicationFeed.Load(reader);
-                feedItems = feed.Items;
-                foreach (SyndicationItem item in feedItems)
-                {
-                    NewsItem newsItem = this.SyndicationToNewsItemConverter(item);
-                    newItems.Add(newsItem);
-                }
-
-            }
-            catch (Exception ex)
-            {
-                // if the feed cannot be read, then the load fails, on the UI thread, where the
-                // completed handler puts up the nonetwork view
-                throw;
+                NewsItem newsItem = this.SyndicationToNewsItemConverter(item);
+                newItems.Add(newsItem);
             }
 
             return newItems;
